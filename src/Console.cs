@@ -1,0 +1,28 @@
+using Boo.Lang;
+using UnityEngine;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class Console : MonoBehaviour
+{
+	public Array messages = new Array();
+
+	public static Console sharedController()
+	{
+		return null;
+	}
+
+	public static void Message(string text)
+	{
+		ConsoleMessage message = new ConsoleMessage(text);
+		sharedController().messages.Push(message);
+	}
+
+	 public virtual void Update()
+	{
+	}
+
+	 public virtual void OnGUI()
+	{
+	}
+}

@@ -1,0 +1,73 @@
+using UnityEngine;
+
+public class Geometry
+{
+	
+	public static Vector3 findCenter (GameObject geom){
+		Mesh mesh = (geom.GetComponentInChildren(typeof(MeshFilter)) as MeshFilter).sharedMesh;
+		return geom.transform.TransformPoint(mesh.bounds.center);
+	}
+	public static Bounds getBounds (GameObject obj){
+		 return  getBoundsOfTransform(obj.transform);
+	}
+	 public static Bounds getBoundsOfTransform(Transform t) {
+         Bounds bounds = new Bounds(Vector3.zero,Vector3.zero);
+         MeshFilter filter = t.gameObject.GetComponent(typeof(MeshFilter)) as MeshFilter;
+         if(filter!=null){
+         	bounds.Encapsulate(filter.sharedMesh.bounds.min);
+			bounds.Encapsulate(filter.sharedMesh.bounds.max);
+		}
+         foreach (Transform tr in t) {
+         	Bounds b = getBoundsOfTransform(tr);
+             bounds.Encapsulate(b.min);
+			bounds.Encapsulate(b.max);
+         }
+         return bounds;
+     }
+	public static int AngleDir(Vector3 fwd, Vector3 targetDir, Vector3 up){
+		Vector3 perp = Vector3.Cross(fwd, targetDir);
+		 float dir = Vector3.Dot(perp, up);
+		 if (dir > 0.0)
+		   return 1;
+		 else if (dir < 0.0)
+		   return -1;
+		 else
+		   return 0;
+	}
+	public static float ContAngle(Vector3 fwd, Vector3 targetDir, Vector3 upDir){
+		 float angle = Vector3.Angle(fwd,targetDir);
+		 return AngleDir(fwd,targetDir,upDir)!=-1?angle:360-angle;
+	}
+	public static Vector2 PolarOffset (Vector2 origin, float distance, float angle){
+		float deg2rad = Mathf.PI/180;
+    	float x = origin.x + distance * Mathf.Cos(angle*deg2rad);
+        float y = origin.y + distance * Mathf.Sin (angle*deg2rad);
+        return new Vector2(x,y);
+	}
+	//gets the angle of the vector from a to b on the XZ plane
+	public static float Angle (Vector3 a, Vector3 b){
+		Vector3 dif = b-a;
+		float rads = Mathf.Atan2(dif.z, dif.x);
+        rads *= Mathf.Rad2Deg;
+        return rads;
+	}
+	 public static Vector3 PolarOffsetXZ (Vector3 origin, float distance, float angle){
+		float deg2rad = Mathf.PI / 180.0f;
+		float x;
+		float z;
+		if(angle<=90){
+    		x  = distance * Mathf.Cos(angle*deg2rad);
+        	z  = distance * Mathf.Sin (angle*deg2rad);
+	    }else if(angle<=180){
+    		x  = distance * Mathf.Cos(angle*deg2rad);
+        	z  = distance * Mathf.Sin(angle*deg2rad);
+	    }else if(angle<=270){
+    		 x  = distance * Mathf.Cos(angle*deg2rad);
+        	z  = distance * Mathf.Sin(angle*deg2rad);
+	    } else{
+    		x  = distance * Mathf.Cos(angle*deg2rad);
+        	z  = distance * Mathf.Sin(angle*deg2rad);
+	    }
+        return new Vector3(origin.x+x,0,origin.z+z);
+	}
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class HitAndRunState : NavState{
+	//state transitions
+	public HitAndRunState()
+	{
+		var t=new HitTargetTransition(typeof(RoamingState));
+		t.target=PlayerController.player;
+		transitions.Add(t);
+		transitions.Add(new LowHealthTransition(typeof(FleeingState)));
+	}
+
+	public override void Run(GameObject obj)
+	{
+		if(agent)
+		{
+			Debug.Log("looking for a mark...");
+			var target=PlayerController.player.transform; 
+			agent.SetDestination(target.position);//vamos!
+		}
+	}
+}

@@ -1,0 +1,61 @@
+/*
+ * Fires its configured transition when the creature loses its target. With a target object set, it
+ * stays put only while an unblocked ray reaches that object. With only a target type set, it stays
+ * put while any collider within 5 units has a Grass component on itself or its children.
+ */
+using System;
+using UnityEngine;
+
+[System.Serializable]
+public class NoTargetTransition : StateTransition
+{
+	public GameObject target;
+	public System.Type targetType;
+		
+	public NoTargetTransition( System.Type state ) : base( state ){}
+	
+	public override System.Type ShouldTransition( GameObject obj )
+	{
+		Vector3 a = obj.transform.position;
+		Vector3 b;
+		RaycastHit hit;
+		bool foundSomething;
+		
+		// can we see our target?
+		if(target)
+		{
+			b = target.transform.position;
+			hit = new RaycastHit();
+			foundSomething = Physics.Raycast( a, b - a, out hit, Vector3.Distance( a, b ) );
+			
+			Debug.DrawRay( a, b - a, Color.yellow );
+			if(foundSomething)
+			{
+				if(hit.collider.gameObject == target)
+				{
+					return null;
+				}
+			}
+		}
+		else if(targetType != null)
+		{
+			Collider[] hitColliders = Physics.OverlapSphere( a, 5 );
+			Grass grass;
+			foreach(Collider col in hitColliders)
+			{
+				grass = (Grass)col.gameObject.GetComponentInChildren( typeof( Grass ) );
+				
+				if(grass)
+				{
+					return null;
+				}
+			}
+		}
+		else
+		{
+			Debug.LogError( "Need either a target or a target type!", obj );
+		}
+		
+		return nextState;
+	}
+}

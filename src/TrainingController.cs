@@ -1,0 +1,162 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+[System.Serializable] public partial class TrainingController : MonoBehaviour
+{
+	public int numOrganisms = 10;
+	public float runLength = 120.0f;
+	public bool doTraining = true;
+	public bool doHybridTraining = false;
+	public bool doCompetitiveRun = false;
+	public GameObject[] populationObjects;
+	
+	[System.NonSerialized] public float runStarted;
+	[System.NonSerialized] public PopulationController[] populations;
+	
+	GameObject display;
+	GameObject currentAlert;
+	
+	[System.NonSerialized] public bool initialized;
+	
+	public static TrainingController sharedController(){ //finds the controller
+		return (TrainingController)GameObject.Find("Controller").GetComponent(typeof(TrainingController));
+	}
+	
+	public virtual void Awake(){
+		Time.timeScale = 2.0f;
+		if(doCompetitiveRun){
+			if(populationObjects.Length != 2){
+				Debug.LogError("Expected two training controllers!");
+				return;
+			}
+			populations = new PopulationController[2];
+			for(int i = 0; i < populationObjects.Length; i++) populations[i] = (PopulationController)populationObjects[i].GetComponent(typeof(PopulationController));
+		}
+		else{
+			populations = new PopulationController[1];
+			populations[0] = (PopulationController)populationObjects[0].GetComponent(typeof(PopulationController));
+			if(populationObjects.Length > 1) populationObjects[1].active = false;
+		}
+		populations[0].TrainingClass = typeof(HunterAI_training);
+		if(doCompetitiveRun) populations[1].TrainingClass = typeof(GazelleAI_training);
+	}
+	
+	public virtual void Start () {
+		PauseMenu.Show();
+	}
+	
+	public virtual void Update () {
+		InputHandler();
+	}
+	
+	public virtual void Go(){
+		initialized = true;
+		foreach(PopulationController controller in populations){
+			controller.InitializeRun(); //sets current gen to 0
+			controller.InitializeCourse(); //pulls the next course out of the queue, sets aggregate fitness to 0
+			controller.CreatePopulation(controller.currentGeneration);
+		}
+		SetupTargets(); //moves gazelles behind their targets, adjusts the target positions of hunters
+		foreach(PopulationController controller in populations){
+			if(NeedTraining()) controller.CreateProgressNode(controller.currentGeneration, 0);
+			else{ Debug.Log("GO GO GO!!!"); controller.StartRun(); }
+		}
+		StartCoroutine(SetupRun());
+	}
+	
+	public virtual IEnumerator SetupRun () {
+		while(NeedTraining()) Train();
+		StartCoroutine(RunCourse());
+		yield break;
+	}
+	
+	public virtual bool NeedTraining () {
+		bool ret = false;
+		if(doTraining) for(int i = 0; i < populations.Length; i++) if(populations[i].currentGeneration.nTrained < populations[i].currentGeneration.subjects.Length){
+			ret = true;
+			break;
+		}
+		return ret;
+	}
+	
+	public virtual IEnumerator RunCourse(){
+		while(true){
+			runStarted = Time.time;
+			yield return new WaitForSeconds(runLength);
+			bool endRun = false;
+			foreach(PopulationController controller in populations) endRun = controller.GetNextCourse(); //if the controllers are outside of their bounds, run of all controllers ends
+			foreach(PopulationController controller in populations){
+				if(endRun){
+					controller.EndCurrentRun();
+					if(display) ToggleDisplay();
+				}
+				else controller.EndCurrentCourse(); //end current course only, so that the next course can be staged around the current generation
+			}
+			SetupTargets();
+			foreach(PopulationController controller in populations) controller.ResetCourse();
+		}
+	}
+	
+	public virtual void Train () { //this gets called from SetupRun
+		foreach(PopulationController controller in populations) controller.TrainPopulation(controller.currentGeneration);
+		if(!NeedTraining()){
+			Debug.Log("GO GO GO!!!");
+			foreach(PopulationController controller in populations) controller.StartRun();
+		}
+	}
+	
+	public virtual void Reset () {
+		foreach(PopulationController controller in populations) controller.Reset();
+		if(display) ToggleDisplay();
+	}
+	
+	public virtual string exportSettings () { //exports nnetwork and runner settings as an html string
+		// first: generic params
+		System.Func<object, object, string> defLine = (param, content) => "<dt>" + param + "</dt><dd>" + content + "</dd>\n";
+		string resetStr = string.Empty;
+		resetStr = resetStr + defLine("Population Size", numOrganisms);
+		resetStr = resetStr + defLine("Run Length", runLength);
+		
+		resetStr = resetStr + defLine("Do Training", doTraining);
+		resetStr = resetStr + defLine("Do Hybrid Training", doHybridTraining);
+		resetStr = resetStr + defLine("Do Competitive Run", doCompetitiveRun);
+		resetStr = resetStr + defLine("Inputs", InvokeStatic(populations[0].TrainingClass, "inputs"));
+		resetStr = resetStr + defLine("Outputs", InvokeStatic(populations[0].TrainingClass, "outputs"));
+		
+		string hidln = string.Empty;
+		foreach(object ln in (IEnumerable)((Hashtable)InvokeStatic(populations[0].TrainingClass, "netParams"))["hidden"]) hidln = hidln + ln + " ";
+		resetStr = resetStr + defLine("Hidden Layers", hidln);
+		
+		//nnet params
+		Hashtable nnetParams = InvokeStatic(populations[0].TrainingClass, "netParams") as Hashtable;
+		resetStr = resetStr + defLine("Back Propogation", nnetParams["backPropogation"]);
+		if(doTraining || doHybridTraining){
+			resetStr = resetStr + defLine("Learning rate", nnetParams["learningRate"]);
+			resetStr = resetStr + defLine("Momentum", nnetParams["momentum"]);
+			resetStr = resetStr + defLine("Growth rate", nnetParams["growthRate"]);
+		}
+		
+		return "\n\n<dl>" + resetStr + "</dl>";
+	}
+	
+	static object InvokeStatic(object trainingClass, string methodName){ //training class members are called by name
+		return ((System.Type)trainingClass).GetMethod(methodName).Invoke(null, null);
+	}
+	
+	public virtual void ToggleDisplay () {
+		if(!display) display = (GameObject)Object.Instantiate(Resources.Load("Display"));
+		object gensB = null;
+		if(doCompetitiveRun) gensB = populations[1].generations;
+		Component netDisplay = display.GetComponent("NetDisplay");
+		netDisplay.GetType().GetMethod("ToggleDisplay").Invoke(netDisplay, new object[]{populations[0].generations, gensB});
+	}
+	
+	public virtual void InputHandler () {
+		if(Input.GetKeyDown("[")) populations[0].MoveCameraLeft();
+		if(Input.GetKeyDown("]")) populations[0].MoveCameraRight();
+		if(Input.GetKeyDown("s") && !currentAlert) currentAlert = BrainOutputWindow.Alert(populations[0].CurrentAIString());
+		if(Input.GetKeyDown(KeyCode.Space) || Input.GetKeyDown("p")) PauseMenu.Show();
+		if(Input.GetKeyDown("d")) ToggleDisplay();
+	}
+}

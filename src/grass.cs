@@ -1,0 +1,8 @@
+using Boo.Lang;
+using UnityEngine;
+using UnityScript.Lang;
+
+[System.Serializable]
+public class Grass : MonoBehaviour
+{
+}
