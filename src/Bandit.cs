@@ -10,7 +10,7 @@ public class Bandit : DefaultInputController{
 		agent=(NavMeshAgent)gameObject.AddComponent("NavMeshAgent");
 		agent.stoppingDistance=2;
 	}
-	public override void getStates(FSM machine)
+	public virtual void getStates(FSM machine)
 	{
 		machine.AddState(new RoamingState(typeof(HitAndRunState)));
 		machine.AddState(new HitAndRunState());

@@ -65,7 +65,7 @@ public class BaseAI : OverheadInputController{
 		base.Update();
 	}
 	
-	public override void setTarget(GameObject obj){
+	public virtual void setTarget(GameObject obj){
 		target = obj;
 		targetTransform = obj.transform;
 	}
@@ -75,7 +75,7 @@ public class BaseAI : OverheadInputController{
 	/// instance.
 	/// </summary>
 	Hashtable input = new Hashtable();
-	public override Hashtable getBrainInputs(){		
+	public virtual Hashtable getBrainInputs(){		
 		if(!motor){
 			Debug.LogError("NO MOTOR", this);
 			return null;
@@ -102,7 +102,7 @@ public class BaseAI : OverheadInputController{
 		return input;
 	}
 	
-	public override float getDirToTarget(){
+	public virtual float getDirToTarget(){
 		if(!target)
 			return -1;
 		
@@ -112,14 +112,14 @@ public class BaseAI : OverheadInputController{
 		return Mathf.Atan2(dir.x,dir.y)/twoPI;
 	}
 	
-	public override float getDistToTarget(){
+	public virtual float getDistToTarget(){
 		if(!target)
 			return Mathf.Infinity;
 		
 		return Vector3.Distance(targetTransform.position,trans.position);
 	}
 	
-	public override float getDistInput(){
+	public virtual float getDistInput(){
 		// Example: with radius 5 and a target 2 units away this gives 0.4; beyond the radius, or
 		// with no target (infinite distance), it clamps to 1.
 		float value = getDistToTarget()/sphere.radius; // radius of detection sphere
@@ -160,7 +160,7 @@ public class BaseAI : OverheadInputController{
 	}
 	
 	// gets range 0-1 from output
-	public override float getSensorInput(int i){
+	public virtual float getSensorInput(int i){
 		if(brainOutput != null && System.Convert.ToSingle(brainOutput["sensordir"+i]) != 0){
 			 // Example: an output of 0.8 advances the sensor by 0.1 of a turn; passing 1 wraps
 			 // back by one full turn.

@@ -127,7 +127,7 @@ public class BaseAI_training : BaseAI{
 		base.Update();
 	}
 	
-	public override int train( int iterations )
+	public virtual int train( int iterations )
 	{
 		if( brain == null ) return 0;
 		
@@ -143,32 +143,32 @@ public class BaseAI_training : BaseAI{
 		return trainingIteration;
 	}
 	
-	public override int train(){
+	public virtual int train(){
 		return train(75);
 	}
 	
-	public override void setStartPos( Vector3 v )
+	public virtual void setStartPos( Vector3 v )
 	{
 		startPos = v;
 		
 		transform.position = v;
 	}
 	
-	public override float rawFitness()
+	public virtual float rawFitness()
 	{
 		return 0;
 	}
-	public override float standardizedFitness()
+	public virtual float standardizedFitness()
 	{
 		return rawFitness();
 	}
-	public override float adjustedFitness()
+	public virtual float adjustedFitness()
 	{
 		// Maps the standardized score into (0, 1]: 0 gives 1 and 3 gives 0.25, so lower
 		// standardized scores rate higher.
 		return 1/(1+standardizedFitness());
 	}
-	public override void calculateFitness()
+	public virtual void calculateFitness()
 	{
 		float localFitness = adjustedFitness();
 		

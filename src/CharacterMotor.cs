@@ -29,6 +29,8 @@ public class CharacterMotor : MonoBehaviour {
 	public bool touchingLadder;
 	
 	[System.NonSerialized]
+	public bool grounded = true;
+	[System.NonSerialized]
 	public Vector3 groundNormal = Vector3.zero;
 	private Vector3 lastGroundNormal = Vector3.zero;
 	

@@ -19,6 +19,10 @@ public class CharacterMotorMovement {
 	
 	// How fast does the character change speeds?  Higher is faster.
 	public float maxAcceleration = 250.0f;
+	
+	// Gravity in meters/second/second; extraGravity multiplies it while falling.
+	public float gravity = 40.0f;
+	public float extraGravity = 2.5f;
 
 	// For the next variables, [System.NonSerialized] tells Unity to not serialize the variable or show it in the inspector view.
 	// Very handy for organization!

@@ -11,7 +11,7 @@ using UnityEngine;
 		Physics.IgnoreLayerCollision(11, 11);
 	}
 	
-	public override void Start () {
+	public virtual void Start () {
 		NavMeshAgent navAgent = (NavMeshAgent)gameObject.GetComponent("NavMeshAgent");
 		if(navAgent) motor.canControl = false;
 	}
@@ -19,9 +19,9 @@ using UnityEngine;
 	public override void OnCollisionEnter (Collision hit) {
 	}
 	
-	public override void enemyHit (float damage) { facing = -facing; }
+	public virtual void enemyHit (float damage) { facing = -facing; }
 
-	public override void interact (GameObject obj) {
+	public virtual void interact (GameObject obj) {
 		GameObject player = PlayerController.player;
 		if(obj == player) Debug.Log("oh!");
 	}

@@ -33,13 +33,13 @@ public class DoorScript : MonoBehaviour{
 		 
 		if(dirName.Contains("upperlevel")){
 		 if(dirName.Contains("westground")){
-		 	current = (Hashtable)roomClass.upperLevel_westGroundExit;
+		 	current = ((StairsRoom)roomClass).upperLevel_westGroundExit;
 		 }else if(dirName.Contains("eastground")){
-		 	current = (Hashtable)roomClass.upperLevel_eastGroundExit;
+		 	current = ((StairsRoom)roomClass).upperLevel_eastGroundExit;
 		 }else if(dirName.Contains("westhigh")){
-		 	current = (Hashtable)roomClass.upperLevel_westHighExit;
+		 	current = ((StairsRoom)roomClass).upperLevel_westHighExit;
 		 }else if(dirName.Contains("easthigh")){
-		 	current = (Hashtable)roomClass.upperLevel_eastHighExit;
+		 	current = ((StairsRoom)roomClass).upperLevel_eastHighExit;
 		 }else
 		 	Debug.LogError("ERROR. can't find exit",gameObject);
 		 }else{

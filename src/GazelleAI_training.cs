@@ -36,7 +36,7 @@ public class GazelleAI_training : BaseAI_training
         if ((UnityEngine.Object)target) this.StartCoroutine_Auto(this.die());
     }
 
-    public override IEnumerator die()
+    public virtual IEnumerator die()
     {
         yield break;
     }

@@ -44,10 +44,10 @@ using UnityEngine;
 		hit.gameObject.SendMessage("enemyHit", damage, SendMessageOptions.DontRequireReceiver);
 	}
 
-	public override void playerHit (float damage) { Debug.Log("player hit!"); }
-	public override void enemyHit (float damage) { facing = -facing; }
+	public virtual void playerHit (float damage) { Debug.Log("player hit!"); }
+	public virtual void enemyHit (float damage) { facing = -facing; }
 
-	public override void interact (GameObject obj) { //only pick up the thing if it is a player
+	public virtual void interact (GameObject obj) { //only pick up the thing if it is a player
 		GameObject player = PlayerController.player;
 		if(obj == player) Debug.Log("ouch!");
 	}
@@ -56,7 +56,7 @@ using UnityEngine;
 	public override bool getInputJump () { return jumping; }
 	public override bool getInputRun () {return (target && distanceToTarget < 5);}
 
-	public override void RandomWalk () {
+	public virtual void RandomWalk () {
 		walkTimer += Time.deltaTime;
 		if(walkTimer > changeDirectionAfterTime){
 			if(Random.Range(0, 100) < (10 + walkTimer)){

@@ -22,8 +22,8 @@ public class PopulationController : MonoBehaviour
 	private Array cameras;
 	private int camIndex;
 	private Vector3 startPos;
-	private int courseIndex;
-	private float courseOffset;
+	internal int courseIndex;
+	internal float courseOffset;
 	private float trainingTime;
 
 	public PopulationController()

@@ -15,6 +15,9 @@ public class SpriteController : MonoBehaviour{
 	
 	public exSpriteAnimState animState;
 	
+	[System.NonSerialized]
+	public string currentAnimation;
+	
 	public void Awake(){
 		anim = gameObject.GetComponent<exSpriteAnimation>();
 		finished=true;
@@ -63,6 +66,7 @@ public class SpriteController : MonoBehaviour{
 		if(!anim) return;
 		
 		string dir =  prefix + " - " + animation;
+		currentAnimation = animation;
 			
 		string current = null;
 		if(anim.IsPlaying(""))
@@ -76,6 +80,7 @@ public class SpriteController : MonoBehaviour{
 	}
 	
 	public void Stop(){
+	currentAnimation = null;
 	anim.Stop();
 	}
 }

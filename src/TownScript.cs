@@ -61,7 +61,7 @@ public class TownScript : RoomScript
 		base.OnLevelWasLoaded(level);
 	}
 
-	public override  IEnumerator Tick()
+	public virtual  IEnumerator Tick()
 	{
 		while (true)
 		{
@@ -96,7 +96,7 @@ public class TownScript : RoomScript
 		}
 	}
 
-	public override  GameObject findTarget()
+	public virtual  GameObject findTarget()
 	{
 		GameObject[] passageways = GameObject.FindGameObjectsWithTag("passage");
 		// Integer Range excludes the length, so any passage can be picked; at least one must
@@ -104,7 +104,7 @@ public class TownScript : RoomScript
 		return passageways[UnityEngine.Random.Range(0, passageways.Length)];
 	}
 
-	public override  void cullNPC(GameObject npc)
+	public virtual  void cullNPC(GameObject npc)
 	{
 
 	}

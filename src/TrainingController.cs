@@ -93,8 +93,25 @@ using System.Collections.Generic;
 				}
 				else controller.EndCurrentCourse(); //end current course only, so that the next course can be staged around the current generation
 			}
-			SetupTargets();
 			foreach(PopulationController controller in populations) controller.ResetCourse();
+			SetupTargets(); //after ResetCourse, which puts every subject back at its start
+		}
+	}
+	
+	public virtual void SetupTargets(){ //competitive run: hunter i and gazelle i target each other, the gazelle starts at the hunter's course target
+		if(!doCompetitiveRun) return;
+		PopulationController hunters = populations[0];
+		GameObject[] gazelles = populations[1].currentGeneration.subjects;
+		GameObject courseTarget = hunters.refs.courses[hunters.courseIndex].target;
+		for(int i = 0; i < hunters.currentGeneration.subjects.Length && i < gazelles.Length; i++){
+			BaseAI_training hunter = (BaseAI_training)hunters.currentGeneration.subjects[i].GetComponent(typeof(BaseAI_training));
+			BaseAI_training gazelle = (BaseAI_training)gazelles[i].GetComponent(typeof(BaseAI_training));
+			hunter.setTarget(gazelles[i]);
+			gazelle.setTarget(hunter.gameObject);
+			if(courseTarget){
+				Vector3 spot = courseTarget.transform.position;
+				gazelle.setStartPos(new Vector3(i * hunters.courseOffset + spot.x, spot.y, spot.z));
+			}
 		}
 	}
 	
