@@ -56,8 +56,8 @@ public class Attacker : MonoBehaviour{
 			else if(cast(-forward)) punch(-forward);
 			else if(cast(right)) punch(right);
 			else if(cast(-right)) punch(-right);	
+			else if(anim) anim.Play("move");
 		}
-		else if(anim) anim.Play("move");
 	}
 	
 	public virtual void Act()

@@ -204,7 +204,7 @@ public static void printTrainingSet (System.Collections.Hashtable hash) {
 }
 
 //generate a new offspring given 2 parents
-public static NeuralNetwork Crossover (object brainClass, object parent1, object parent2) {
+public static NeuralNetwork Crossover (object brainClass, object parent1, object parent2, object subject = null) {
 	NeuralNetwork child = null;
 
 	int idx;
@@ -215,7 +215,7 @@ public static NeuralNetwork Crossover (object brainClass, object parent1, object
 		child = new NeuralNetwork((System.Collections.Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(Boo.Lang.Runtime.RuntimeServices.Invoke(brainClass, "netParams", new object[0]), typeof(System.Collections.Hashtable)));
 		if (!Boo.Lang.Runtime.RuntimeServices.ToBool(parent1) || !Boo.Lang.Runtime.RuntimeServices.ToBool(parent2)) {
 			UnityEngine.Debug.Log("ERROR! Missing 1 or more parent!");
-			Boo.Lang.Runtime.RuntimeServices.SetProperty(child, "trainingSets", generateTrainingSets(typeof(HunterAI_training)));
+			Boo.Lang.Runtime.RuntimeServices.SetProperty(subject, "trainingSets", generateTrainingSets(typeof(HunterAI_training)));
 			return child;
 		}
 		//select first training set section from parent1 and append remaining from parent2
@@ -237,7 +237,7 @@ public static NeuralNetwork Crossover (object brainClass, object parent1, object
 			else
 				trainingSetsChild[idx] = mutate(brainClass, (System.Collections.Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(trainingSetsChild[idx], typeof(System.Collections.Hashtable)));
 		}
-		Boo.Lang.Runtime.RuntimeServices.SetProperty(child, "trainingSets", trainingSetsChild.ToBuiltin(typeof(System.Collections.Hashtable)));
+		Boo.Lang.Runtime.RuntimeServices.SetProperty(subject, "trainingSets", trainingSetsChild.ToBuiltin(typeof(System.Collections.Hashtable)));
 		return child;
 
 	}//if doTraining

@@ -9,7 +9,9 @@ public class Console : MonoBehaviour
 
 	public static Console sharedController()
 	{
-		return null;
+		Console console = (Console) FindObjectOfType(typeof(Console));
+		if (!console) console = (Console) new GameObject("Console").AddComponent(typeof(Console));
+		return console;
 	}
 
 	public static void Message(string text)
@@ -24,5 +26,6 @@ public class Console : MonoBehaviour
 
 	 public virtual void OnGUI()
 	{
+		foreach (ConsoleMessage message in messages) GUILayout.Label(message.text);
 	}
 }

@@ -13,7 +13,7 @@ public class EatingState : NavState
 		transitions.Add(new LowHealthTransition(typeof(FleeingState)));
 	}
 
-	public virtual void Run(GameObject obj)
+	public override void Run(GameObject obj)
 	{
 		if (agent)
 		{

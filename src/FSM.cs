@@ -16,6 +16,7 @@ public class FSM : MonoBehaviour
 	/// first.
 	/// </summary>
 	public Hashtable states = new Hashtable();
+	[System.NonSerialized]
 	public State currentState;
 	
     Hitpoints hitpoints;

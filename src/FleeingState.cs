@@ -28,7 +28,7 @@ public class FleeingState : NavState{
 			angle+=180;//mirroring angle
 			polar=Geometry.PolarOffsetXZ(Vector3.zero,5,angle);
 			Debug.DrawRay(here,polar,Color.cyan);
-			agent.SetDestination(new Vector3(polar.x,here.y,polar.z));
+			agent.SetDestination(new Vector3(here.x+polar.x,here.y,here.z+polar.z));
 		}
 	}
 }

@@ -38,6 +38,7 @@ public class GazelleAI_training : BaseAI_training
 
     public virtual IEnumerator die()
     {
+        this.deadTime = Time.time - this.awakeTime;
         yield break;
     }
 

@@ -13,7 +13,7 @@ public class Hopping : DefaultInputController
 		base.Update();
 	}
 
-	public virtual bool getInputJump()
+	public override bool getInputJump()
 	{
 		if (jumpTimer > 0.2f)
 		{

@@ -249,7 +249,7 @@ public class LevelGeneration
 		}
 		if (output.template == 1)
 		{
-			if (side == "west" || side == "west")
+			if (side == "west" || side == "east")
 			{
 				if (!ground)
 				{

@@ -127,6 +127,7 @@ public class NetDisplay : MonoBehaviour
 			currentGeneration.displays=null;
 			graphTex=null;
 			Destroy(displays);
+			enabled=false; // no Update on the cleared displays before the end-of-frame destroy
 			Destroy(gameObject);
 		}
 	}

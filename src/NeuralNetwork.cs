@@ -30,7 +30,7 @@ public class NeuralNetwork
 		}
 		else
 		{
-		createLayers((Array)options["hidden"]);
+		createLayers((System.Array)options["hidden"]);
 		}
 	}
 
@@ -53,7 +53,7 @@ public class NeuralNetwork
 		for(var i=0;i<total;i++)
 		{
 			int prev = 0;
-			if(hidden!=null && i>0 && i<hidden.length-1) prev = (int)hidden[i-1];
+			if(hidden!=null && i>0 && i<=hidden.length) prev = (int)hidden[i-1];
 			var c = hash==null?null:RuntimeServices.GetSlice(hash["layers"], "", new object[]{i});
 			ancestor = new Layer(this,ancestor,prev,(Hashtable)c);
 			layers[i] = ancestor;

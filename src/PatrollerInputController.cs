@@ -12,7 +12,7 @@ public class PatrollerInputController : DefaultInputController {
 		Quaternion angleVec = Quaternion.AngleAxis(-90 * facing, Vector3.forward);
 		Vector3 directionVector = angleVec * getInputVector();
 
-		Vector3 start = transform.position - new Vector3(facing * 0.5f, 0, 0);
+		Vector3 start = transform.position + new Vector3(facing * 0.5f, 0, 0);
 		Debug.DrawRay(start, directionVector, Color.magenta);
 
 		RaycastHit hit;

@@ -22,7 +22,7 @@ public class PauseMenu : MonoBehaviour
 		var script = (PauseMenu) menu.AddComponent(typeof(PauseMenu));
 		script.rect = menuRect;
 		script.text = "Paused";
-		savedTimeScale = Time.timeScale;
+		if (Time.timeScale > 0) { savedTimeScale = Time.timeScale; }; // opened over a paused game (settings cancelled, graph exported) it keeps the running scale
 		Time.timeScale = 0f;
 	}
 
@@ -56,6 +56,7 @@ public class PauseMenu : MonoBehaviour
 		if (GUI.Button(buttonRect(), label))
 		{
 			Time.timeScale = savedTimeScale;
+			controller.Reset(); // restart clears the running generation first, as the settings menu's start does
 			controller.Go();
 			Destroy(gameObject);
 		}

@@ -185,7 +185,7 @@ public class PopulationController : MonoBehaviour
 			}
 			else
 			{
-				((BaseAI)baseAI_training).brain = Brain.Crossover(TrainingClass, RandomParent(oldPopulation), RandomParent(oldPopulation));
+				((BaseAI)baseAI_training).brain = Brain.Crossover(TrainingClass, RandomParent(oldPopulation), RandomParent(oldPopulation), baseAI_training);
 			}
 			if (settings.doHybridTraining)
 			{
@@ -409,7 +409,7 @@ public class PopulationController : MonoBehaviour
 		if (doSort)
 		{
 			GameObject[] sorted = (GameObject[])array.ToBuiltin(typeof(GameObject));
-			System.Array.Sort(sorted, (GameObject a, GameObject b) => (int)cf(a, b));
+			System.Array.Sort(sorted, (GameObject a, GameObject b) => System.Math.Sign(cf(a, b))); // by sign: fitness differences are mostly under 1
 			for (int k = 0; k < sorted.Length; k++)
 			{
 				array[k] = sorted[k];

@@ -2,8 +2,8 @@
  * Shows one modal speech bubble above a world object, optionally with answer buttons, and freezes
  * game time while it is open. MakeSpeechBubble creates the bubble, stores the text, options and
  * callback, and sets Time.timeScale to 0. OnGUI draws the bubble and Update moves the keyboard
- * selection and watches Fire1. didChooseOption runs the callback with the chosen index, destroys
- * the bubble and sets time scale back to 1.
+ * selection and watches Fire1. didChooseOption destroys the bubble, sets time scale back to 1 and
+ * runs the callback with the chosen index.
  */
 using UnityEngine;
 using System;
@@ -92,7 +92,7 @@ public class SpeechScript : MonoBehaviour
 
 	public virtual  void Update()
 	{
-		if (options != null) {
+		if (options != null && (Input.GetKeyDown("down") || Input.GetKeyDown("up"))) {
 			if (Input.GetKeyDown("down")) selectedButtonIndex ++;
 			else if (Input.GetKeyDown("up")) selectedButtonIndex --;
 
@@ -105,15 +105,16 @@ public class SpeechScript : MonoBehaviour
 
 	public virtual  void didChooseOption(int opt)
 	{
-		if (options != null) {
-			// Fire1 with index -1 closes the bubble without calling back.
-			if (opt >= 0) Debug.Log("chose "+options[opt]);
-			if (opt >= 0) callback.Call(new object[] { opt });
-		}
-
 		UnityEngine.Object.Destroy(gameObject);
 		activeDialog = null;
 		Time.timeScale = 1f;
+
+		// Fire1 with index -1 closes the bubble without calling back. The callback runs after the
+		// close, so a bubble it opens stays the active one.
+		if (options != null) {
+			if (opt >= 0) Debug.Log("chose "+options[opt]);
+			if (opt >= 0) callback.Call(new object[] { opt });
+		}
 	}
 	
 }

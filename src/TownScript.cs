@@ -106,7 +106,7 @@ public class TownScript : RoomScript
 
 	public virtual  void cullNPC(GameObject npc)
 	{
-
+		UnityEngine.Object.Destroy(npc);
 	}
 	
 }

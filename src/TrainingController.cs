@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 
 [System.Serializable] public partial class TrainingController : MonoBehaviour
 {
@@ -89,12 +90,16 @@ using System.Collections.Generic;
 			foreach(PopulationController controller in populations){
 				if(endRun){
 					controller.EndCurrentRun();
-					if(display) ToggleDisplay();
 				}
 				else controller.EndCurrentCourse(); //end current course only, so that the next course can be staged around the current generation
 			}
 			foreach(PopulationController controller in populations) controller.ResetCourse();
 			SetupTargets(); //after ResetCourse, which puts every subject back at its start
+			if(endRun){ //the display closes once for all populations; the next generation trains and starts as Go's first does
+				if(display) ToggleDisplay();
+				foreach(PopulationController controller in populations) if(!NeedTraining()) controller.StartRun();
+				while(NeedTraining()) Train();
+			}
 		}
 	}
 	
@@ -124,6 +129,7 @@ using System.Collections.Generic;
 	}
 	
 	public virtual void Reset () {
+		StopAllCoroutines(); //the old run's course timer ends with it
 		foreach(PopulationController controller in populations) controller.Reset();
 		if(display) ToggleDisplay();
 	}
@@ -158,7 +164,7 @@ using System.Collections.Generic;
 	}
 	
 	static object InvokeStatic(object trainingClass, string methodName){ //training class members are called by name
-		return ((System.Type)trainingClass).GetMethod(methodName).Invoke(null, null);
+		return ((System.Type)trainingClass).GetMethod(methodName, BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy).Invoke(null, null);
 	}
 	
 	public virtual void ToggleDisplay () {
@@ -166,7 +172,7 @@ using System.Collections.Generic;
 		object gensB = null;
 		if(doCompetitiveRun) gensB = populations[1].generations;
 		Component netDisplay = display.GetComponent("NetDisplay");
-		netDisplay.GetType().GetMethod("ToggleDisplay").Invoke(netDisplay, new object[]{populations[0].generations, gensB});
+		netDisplay.GetType().GetMethod("ToggleDisplay", new System.Type[]{typeof(UnityScript.Lang.Array), typeof(UnityScript.Lang.Array)}).Invoke(netDisplay, new object[]{populations[0].generations, gensB});
 	}
 	
 	public virtual void InputHandler () {

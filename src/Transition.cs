@@ -32,10 +32,10 @@ public class Transition : MonoBehaviour
 		Begin(fadeOutTime, fadeInTime, color).levelIndex = level;
 	}
 
-	// True from LoadLevel until the fade back ends.
+	// True from LoadLevel until the fade back ends (while its kept object lives to end it).
 	public static bool Fading()
 	{
-		return fading;
+		return fading && sharedObject;
 	}
 
 	private static Transition Begin(float fadeOutTime, float fadeInTime, Color color)

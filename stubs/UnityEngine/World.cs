@@ -114,6 +114,9 @@ namespace UnityEngine {
 			} catch (TargetInvocationException e) {
 				Debug.LogException(e.InnerException);
 				return null;
+			} catch (ArgumentException e) {
+				Debug.LogException(e);
+				return null;
 			}
 			if (result is IEnumerator && !returnRoutine) StartCoroutine(b, (IEnumerator)result);
 			return result;
@@ -121,6 +124,7 @@ namespace UnityEngine {
 
 		internal static bool Send(GameObject go, string name, object arg, bool evenDisabled) {
 			bool found = false;
+			if (go.destroyed || !go.activeInHierarchy) return false;
 			foreach (Component c in go.components.ToArray()) {
 				MonoBehaviour b = c as MonoBehaviour;
 				if (b == null || b.Dead || (!evenDisabled && !b.enabled) || Method(b.GetType(), name) == null) continue;
@@ -276,7 +280,7 @@ namespace UnityEngine {
 				StopCoroutines((MonoBehaviour)obj);
 			}
 			obj.destroyed = true;
-			if (obj is Component && !(obj is Transform)) ((Component)obj).gameObject.components.Remove((Component)obj);
+			if (obj is Component && !(obj is Transform)) ((Component)obj).gameObject.components.RemoveAll(c => (object)c == obj); // by reference: two destroyed objects compare equal
 		}
 
 		internal static void EndOfFrame() {
@@ -299,6 +303,8 @@ namespace UnityEngine {
 				return;
 			}
 			foreach (GameObject go in objects.ToArray()) if (go.transform.parent == null && !go.transform.root.gameObject.keep) DestroyNow(go);
+			// what the old scene's OnDestroy asked to destroy goes with it, before the new scene is built
+			foreach (KeyValuePair<Object, float> pair in toDestroy.ToArray()) if (pair.Value <= Time.time && toDestroy.Remove(pair)) DestroyNow(pair.Key);
 			loadedLevel = index;
 			loadedLevelName = EngineHost.sceneNames[index];
 			BeginDefer();

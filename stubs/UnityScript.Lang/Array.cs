@@ -88,6 +88,12 @@ namespace UnityScript.Lang
 			return result;
 		}
 
+		// Printed as JavaScript prints an array: the items joined by commas.
+		public override string ToString()
+		{
+			return string.Join(",", list.ToArray());
+		}
+
 		public System.Array ToBuiltin(Type type)
 		{
 			return list.ToArray(type);
