@@ -370,6 +370,7 @@ public class PopulationController : MonoBehaviour
 		currentGeneration = null;
 		generations = null;
 		courseIndex = 0;
+		camIndex = 0;
 		trainingTime = 0f;
 		levels = null;
 		cameras = null;

@@ -65,7 +65,7 @@ public class SlipsTrainingTests {
 	public void AfterARunTheNextGenerationTrainsAndStarts() {
 		TrainingController controller = Scene("Training", 1, true, true);
 		PopulationController hunters = controller.populations[0];
-		while (hunters.generations.length < 2) EngineHost.Frame();
+		for (int f = 0; f < 10 && hunters.generations.length < 2; f++) EngineHost.Frame();
 		Assert.Equal(1, hunters.currentGeneration.nTrained);
 		Assert.True(AI<BaseAI_training>(hunters, 0).ready);
 	}
@@ -88,7 +88,7 @@ public class SlipsTrainingTests {
 		EngineHost.Key("d");
 		EngineHost.Frame();
 		Assert.NotNull(GameObject.Find("displays"));
-		while (controller.populations[1].generations.length < 2) EngineHost.Frame();
+		for (int f = 0; f < 10 && controller.populations[1].generations.length < 2; f++) EngineHost.Frame();
 		controller.runLength = 60;
 		EngineHost.Frame();
 		Assert.Null(GameObject.Find("displays"));
@@ -114,5 +114,23 @@ public class SlipsTrainingTests {
 		EngineHost.Frames(2);
 		Assert.Equal(seen, distance.output);
 		Assert.Equal(0, gazelle.rawFitness());
+	}
+
+	[Fact]
+	public void ASettingsRestartWithFewerOrganismsWatchesTheFirstLaneAgain() {
+		Scene("Training", 3, false, true);
+		foreach (string key in new[] { "]", "]", "p" }) {
+			EngineHost.Key(key);
+			EngineHost.Frame();
+		}
+		EngineHost.Click("settings");
+		EngineHost.Frames(2);
+		EngineHost.Fill(0, "1");
+		EngineHost.Click("start");
+		EngineHost.Frame();
+		EngineHost.Key("s");
+		EngineHost.Frame();
+		Assert.NotNull(GameObject.Find("output"));
+		Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Exception"));
 	}
 }
