@@ -11,9 +11,8 @@ namespace UnityEngine {
 	public class Material : Object {
 		public Shader shader;
 		public Color color = Color.white;
-		public Texture mainTexture;
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
+		public Material(Material source) { shader = source.shader; color = source.color; name = source.name; }
 	}
 
 	public class Renderer : Component {
@@ -24,7 +23,6 @@ namespace UnityEngine {
 			get { if (own == null) own = new Material(Shader.Find("Diffuse")); return own; }
 			set { own = value; }
 		}
-		public Material sharedMaterial { get { return material; } set { material = value; } }
 		public Material[] materials {
 			get { if (many == null) many = new Material[] { material }; return many; }
 			set { many = value; if (value.Length > 0) own = value[0]; }
@@ -98,7 +96,6 @@ namespace UnityEngine {
 		public void PlayOneShot(AudioClip clip) { lastPlayed = clip; }
 	}
 
-	public class AnimationClip : Object { }
 	public class Animation : Behaviour {
 		public string playing;
 		public bool Play(string animation) { playing = animation; return true; }
@@ -106,9 +103,8 @@ namespace UnityEngine {
 	}
 
 	public class ParticleEmitter : Component {
-		public bool emit = true;
-		public float minEnergy, maxEnergy, minSize, maxSize, minEmission, maxEmission;
-		public Vector3 worldVelocity, localVelocity, rndVelocity;
+		public float minEnergy, maxEnergy;
+		public Vector3 worldVelocity, rndVelocity;
 	}
 	public class MeshParticleEmitter : ParticleEmitter { }
 	public class ParticleAnimator : Component {

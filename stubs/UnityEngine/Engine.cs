@@ -19,7 +19,6 @@ namespace UnityEngine {
 		internal static Dictionary<string, float> axes = new Dictionary<string, float>();
 		public static bool GetKeyDown(string name) { return keys.Contains(name); }
 		public static bool GetKeyDown(KeyCode key) { return keys.Contains(key.ToString().ToLowerInvariant()) || keys.Contains(key.ToString()); }
-		public static bool GetKey(string name) { return keys.Contains(name); }
 		public static bool GetButton(string name) { return buttons.Contains(name); }
 		public static bool GetButtonDown(string name) { return buttons.Contains(name); }
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0; }
@@ -65,7 +64,6 @@ namespace UnityEngine {
 		public static void Log(object message, Object context) { Log(message); }
 		public static void LogError(object message) { Write("Error: " + message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogWarning(object message) { Write("Warning: " + message); }
 		public static void LogException(Exception e) { Write("Exception: " + e); }
 		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }

@@ -6,20 +6,16 @@ using System.Collections.Generic;
 namespace UnityEngine {
 	public class GUIStyleState {
 		public Color textColor = Color.black;
-		public Texture2D background;
 	}
 
 	public class GUIStyle {
 		public GUIStyleState normal = new GUIStyleState(), focused = new GUIStyleState(), hover = new GUIStyleState();
-		public int fontSize;
 		public bool wordWrap;
-		public GUIStyle() { }
-		public GUIStyle(GUIStyle other) { normal.textColor = other.normal.textColor; fontSize = other.fontSize; }
 		public static implicit operator GUIStyle(string name) { return new GUIStyle(); }
 	}
 
 	public class GUISkin : Object {
-		public GUIStyle box = new GUIStyle(), button = new GUIStyle(), label = new GUIStyle(), textField = new GUIStyle(), textArea = new GUIStyle(), toggle = new GUIStyle();
+		public GUIStyle box = new GUIStyle(), button = new GUIStyle();
 	}
 
 	public class GUIItem {
@@ -76,7 +72,6 @@ namespace UnityEngine {
 		public static void EndGroup() { offset = offsets.Count > 0 ? offsets.Pop() : Vector2.zero; }
 		public static void SetNextControlName(string name) { nextName = name; }
 		public static void FocusControl(string name) { focused = name; }
-		public static string GetNameOfFocusedControl() { return focused; }
 	}
 
 	public static class GUILayout {

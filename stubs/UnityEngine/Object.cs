@@ -77,7 +77,6 @@ namespace UnityEngine {
 				return true;
 			}
 		}
-		public void SetActive(bool value) { active = value; }
 
 		public Component AddComponent(Type type) {
 			foreach (object a in type.GetCustomAttributes(typeof(RequireComponent), true)) {
@@ -150,7 +149,6 @@ namespace UnityEngine {
 			foreach (GameObject go in World.Live()) if (go.tag == tag) return go;
 			return null;
 		}
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) {
 			List<GameObject> list = new List<GameObject>();
 			foreach (GameObject go in World.Live()) if (go.tag == tag) list.Add(go);

@@ -44,10 +44,8 @@ namespace UnityEngine {
 
 	public class CharacterController : Collider {
 		public float stepOffset = 0.3f, slopeLimit = 45, radius = 0.5f, height = 2;
-		public Vector3 center = Vector3.zero, velocity;
-		public bool isGrounded;
+		public Vector3 center = Vector3.zero;
 		public CollisionFlags Move(Vector3 motion) {
-			velocity = Time.deltaTime > 0 ? motion / Time.deltaTime : Vector3.zero;
 			transform.position += motion;
 			return CollisionFlags.None;
 		}
@@ -55,8 +53,8 @@ namespace UnityEngine {
 	}
 
 	public class Rigidbody : Component {
-		public float mass = 1, drag, angularDrag = 0.05f;
-		public Vector3 velocity, angularVelocity;
+		public float mass = 1;
+		public Vector3 velocity;
 		public bool useGravity = true, isKinematic, freezeRotation;
 		public RigidbodyConstraints constraints;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
@@ -83,7 +81,6 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return collider.gameObject; } }
 		public Transform transform { get { return collider.transform; } }
 		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
-		public Vector3 relativeVelocity;
 	}
 
 	public struct RaycastHit {
