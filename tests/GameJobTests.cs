@@ -11,7 +11,7 @@ public class GameJobTests {
 	}
 
 	// The game from its Start scene: level generated, Town loaded, player spawned.
-	static GameObject Play(int seed) {
+	internal static GameObject Play(int seed) {
 		EngineHost.Reset();
 		LevelGeneration.Reset();
 		ObjectPlacement.Reset();

@@ -167,16 +167,7 @@ public class GameRuleTests {
 
 	[Fact]
 	public void DoorsPickTheExitByPassageNameAndPutThePlayerBesideTheMatchingDoor() {
-		EngineHost.Reset();
-		LevelGeneration.Reset();
-		PlayerController.Reset();
-		Quest.activeQuest = null;
-		Encyclopedia._entries = null;
-		DoorScript.nom = null;
-		UnityEngine.Random.seed = 1;
-		Scenes.Register();
-		EngineHost.LoadScene("Start");
-		EngineHost.Frames(2);
+		GameJobTests.Play(1);
 		StairsRoom stairs = LevelGeneration.rooms.Cast<Room>().OfType<StairsRoom>().First(r => r.upperLevel_eastHighExit != null);
 		LevelGeneration.currentRoom = stairs;
 		EngineHost.LoadScene("Room" + stairs.template);
