@@ -6,6 +6,7 @@ public static class Program {
 	public static void Main(string[] args) {
 		Scenes.Register();
 		EngineHost.LoadScene(args.Length > 0 ? args[0] : "Start");
+		foreach (string line in EngineHost.Log) System.Console.WriteLine(line);
 		EngineHost.Run(System.Console.In, System.Console.Out);
 	}
 }

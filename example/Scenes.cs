@@ -34,6 +34,11 @@ public static class Scenes {
 				Transform room = Room("Room" + template, typeof(RoomScript), new Vector3(20, 0.1f, 16));
 				Passages(room, "", 2);
 				if (template > LevelGeneration.LAST_ROOM) Passages(room, "upperLevel_", 6);
+				// floor beyond the main camera's view (z over 10), under the second camera that the view pans to
+				Box("far floor", room, new Vector3(0, 0, 16), new Vector3(20, 0.1f, 16), false);
+				GameObject second = MainCamera(20);
+				second.name = "Second Camera";
+				second.tag = "SecondCamera";
 			});
 		}
 		EngineHost.AddScene("Town", delegate {
@@ -168,10 +173,12 @@ public static class Scenes {
 		return owner;
 	}
 
-	static void MainCamera() {
-		GameObject cam = Make("Main Camera", null, new Vector3(0, 20, 0), typeof(Camera));
+	// A camera looking down from 20 units over z; its view spans 20 units of z.
+	static GameObject MainCamera(float z = 0) {
+		GameObject cam = Make("Main Camera", null, new Vector3(0, 20, z), typeof(Camera));
 		cam.tag = "MainCamera";
 		cam.transform.rotation = Quaternion.Euler(new Vector3(90, 0, 0));
+		return cam;
 	}
 
 	static Texture2D Blank(string name) {

@@ -16,6 +16,7 @@ public class Hunter : DefaultInputController
 
 	 public virtual void Start()
 	{
+		base.Start();
 	}
 
 	public virtual void getStates(FSM machine)

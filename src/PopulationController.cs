@@ -367,6 +367,16 @@ public class PopulationController : MonoBehaviour
 				UnityEngine.Object.Destroy(obj);
 			}
 		}
+		if (cameras != null)
+		{
+			((Camera)cameras[camIndex]).gameObject.active = false;
+			refs.firstCamera.gameObject.active = true;
+			for (int j = 1; j < cameras.length; j++)
+			{
+				UnityEngine.Object.Destroy((GameObject)levels[j]);
+				UnityEngine.Object.Destroy(((Camera)cameras[j]).gameObject);
+			}
+		}
 		currentGeneration = null;
 		generations = null;
 		courseIndex = 0;

@@ -283,6 +283,14 @@ public class SimplifiedCharacterMotor : MonoBehaviour {
 	
 	}
 	
+	// A hit from below while moving down is ground; the most upright one this move is kept.
+	public void OnControllerColliderHit (ControllerColliderHit hit) {
+		if (hit.normal.y > 0 && hit.normal.y > groundNormal.y && hit.moveDirection.y < 0) {
+			groundNormal = hit.normal;
+			movement.hitPoint = hit.point;
+		}
+	}
+	
 	private Vector3 GetDesiredHorizontalVelocity () {
 	   	Vector3 desiredLocalDirection = tr.InverseTransformDirection(inputMoveDirection);
 	    float maxSpeed = MaxSpeedInDirection(desiredLocalDirection);

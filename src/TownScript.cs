@@ -56,6 +56,7 @@ public class TownScript : RoomScript
 			{"upper", false}
 		};
 		townRoom.template = level;
+		townRoom.objects["placed"] = new Hashtable();
 		LevelGeneration.currentRoom = townRoom;
 
 		base.OnLevelWasLoaded(level);

@@ -26,6 +26,10 @@ using System.Reflection;
 	
 	public virtual void Awake(){
 		Time.timeScale = 2.0f;
+		ChoosePopulations();
+	}
+	
+	public virtual void ChoosePopulations(){ //from the saved setting: hunters alone, or hunters and gazelles; Awake and Go call it
 		if(doCompetitiveRun){
 			if(populationObjects.Length != 2){
 				Debug.LogError("Expected two training controllers!");
@@ -37,10 +41,10 @@ using System.Reflection;
 		else{
 			populations = new PopulationController[1];
 			populations[0] = (PopulationController)populationObjects[0].GetComponent(typeof(PopulationController));
-			if(populationObjects.Length > 1) populationObjects[1].active = false;
 		}
 		populations[0].TrainingClass = typeof(HunterAI_training);
 		if(doCompetitiveRun) populations[1].TrainingClass = typeof(GazelleAI_training);
+		if(populationObjects.Length > 1) populationObjects[1].active = doCompetitiveRun;
 	}
 	
 	public virtual void Start () {
@@ -53,6 +57,7 @@ using System.Reflection;
 	
 	public virtual void Go(){
 		initialized = true;
+		ChoosePopulations();
 		foreach(PopulationController controller in populations){
 			controller.InitializeRun(); //sets current gen to 0
 			controller.InitializeCourse(); //pulls the next course out of the queue, sets aggregate fitness to 0
@@ -67,7 +72,7 @@ using System.Reflection;
 	}
 	
 	public virtual IEnumerator SetupRun () {
-		while(NeedTraining()) Train();
+		while(NeedTraining()){ Train(); yield return null; }
 		StartCoroutine(RunCourse());
 		yield break;
 	}
@@ -98,7 +103,7 @@ using System.Reflection;
 			if(endRun){ //the display closes once for all populations; the next generation trains and starts as Go's first does
 				if(display) ToggleDisplay();
 				foreach(PopulationController controller in populations) if(!NeedTraining()) controller.StartRun();
-				while(NeedTraining()) Train();
+				while(NeedTraining()){ Train(); yield return null; }
 			}
 		}
 	}

@@ -89,12 +89,24 @@ public class CreatureJobTests {
 	}
 
 	[Fact]
-	public void G12_BanditPunchesThePlayerThenRoamsOff() {
+	public void G12_AHunterStaysOnItsPreyInsteadOfWalkingAway() {
+		EngineHost.Reset();
+		Make("camera", new Vector3(0, 10, 0), typeof(Camera)).tag = "MainCamera";
+		Make("room", Vector3.zero).tag = "room";
+		PlayerController.player = Make("player", new Vector3(0, 0, 5), typeof(BoxCollider));
+		GameObject mob = Make("hunter", Vector3.zero, typeof(Hitpoints), typeof(Hunter), typeof(FSM));
+		EngineHost.Frames(300);
+		Assert.IsType<HuntingState>(((FSM)mob.GetComponent(typeof(FSM))).currentState);
+		Assert.InRange(Vector3.Distance(mob.transform.position, PlayerController.player.transform.position), 1.5f, 2.5f);
+	}
+
+	// A bandit at the origin that has the player, with 99 hp, at z.
+	static GameObject Bandit(float z) {
 		EngineHost.Reset();
 		Scenes.Register();
 		Make("camera", new Vector3(0, 10, 0), typeof(Camera)).tag = "MainCamera";
 		Make("room", Vector3.zero).tag = "room";
-		PlayerController.player = Make("player", new Vector3(0, 0, 1.2f), typeof(BoxCollider), typeof(CharacterMotor), typeof(Hitpoints), typeof(Living));
+		PlayerController.player = Make("player", new Vector3(0, 0, z), typeof(BoxCollider), typeof(CharacterMotor), typeof(Hitpoints), typeof(Living));
 		GameObject mob = null, sprite = null;
 		EngineHost.Build(() => {
 			mob = Make("bandit", Vector3.zero, typeof(Hitpoints), typeof(Bandit), typeof(Attacker), typeof(FSM));
@@ -102,8 +114,29 @@ public class CreatureJobTests {
 			sprite.transform.parent = mob.transform;
 		});
 		((SpriteController)sprite.GetComponent(typeof(SpriteController))).LoadAnimations("bandit");
+		((Hitpoints)PlayerController.player.GetComponent(typeof(Hitpoints))).setHP(99);
+		return mob;
+	}
+
+	[Fact]
+	public void G12_AChasingBanditHitsOnlyWhenItsAttackClipEnds() {
+		Bandit(2.5f);
+		int last = -1, hits = 0;
+		for (int frame = 0; frame < 250; frame++) {
+			int before = EngineHost.Log.Count(l => l == "OUCH");
+			EngineHost.Frame();
+			if (EngineHost.Log.Count(l => l == "OUCH") == before) continue;
+			Assert.True(frame - last >= 25, "a hit at frame " + frame + " after one at " + last);
+			last = frame;
+			hits++;
+		}
+		Assert.True(hits >= 5);
+	}
+
+	[Fact]
+	public void G12_BanditPunchesThePlayerThenRoamsOff() {
+		GameObject mob = Bandit(1.2f);
 		Hitpoints hp = (Hitpoints)PlayerController.player.GetComponent(typeof(Hitpoints));
-		hp.setHP(99);
 		FSM fsm = (FSM)mob.GetComponent(typeof(FSM));
 		EngineHost.Frames(40);
 		Assert.IsType<HitAndRunState>(fsm.currentState);

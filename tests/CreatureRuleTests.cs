@@ -124,6 +124,23 @@ public class CreatureRuleTests {
 	}
 
 	[Fact]
+	public void SimplifiedMotorLandsOnASolidFloorAndJumpsAgainFromIt() {
+		EngineHost.Reset();
+		Make<Transform>("floor", new Vector3(0, -1, 0), typeof(BoxCollider)).localScale = new Vector3(20, 1, 20);
+		SimplifiedCharacterMotor motor = Make<SimplifiedCharacterMotor>("lander", new Vector3(0, 2, 0), typeof(Rigidbody), typeof(SimplifiedCharacterMotor));
+		motor.rigidbody.isKinematic = true;
+		for (int jump = 0; jump < 2; jump++) {
+			EngineHost.Frames(60);
+			Assert.True(motor.grounded);
+			Assert.Equal(0.5f, motor.transform.position.y, 3);
+			motor.inputJump = true;
+			EngineHost.Frame();
+			motor.inputJump = false;
+			Assert.Equal(Mathf.Sqrt(80), motor.movement.velocity.y, 3);
+		}
+	}
+
+	[Fact]
 	public void SimplifiedMotorSlidesDownSteepGroundAtSlidingSpeedSteeredByInput() {
 		EngineHost.Reset();
 		float[] input = { 1, -1, 1 };

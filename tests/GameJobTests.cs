@@ -12,6 +12,14 @@ public class GameJobTests {
 
 	// The game from its Start scene: level generated, Town loaded, player spawned.
 	internal static GameObject Play(int seed) {
+		Fresh(seed);
+		Scenes.Register();
+		EngineHost.LoadScene("Start");
+		EngineHost.Frames(2);
+		return PlayerController.player;
+	}
+
+	static void Fresh(int seed) {
 		EngineHost.Reset();
 		LevelGeneration.Reset();
 		ObjectPlacement.Reset();
@@ -21,10 +29,6 @@ public class GameJobTests {
 		DoorScript.nom = null;
 		NPCManager.savedNPCs = new Array();
 		UnityEngine.Random.seed = seed;
-		Scenes.Register();
-		EngineHost.LoadScene("Start");
-		EngineHost.Frames(2);
-		return PlayerController.player;
 	}
 
 	static Vector3 Door(string passage) {
@@ -60,6 +64,18 @@ public class GameJobTests {
 		Assert.Equal("Town", Application.loadedLevelName);
 		Assert.Same(rooms[0], LevelGeneration.currentRoom.eastGroundExit["room"]);
 		Clean();
+	}
+
+	[Fact]
+	public void G1_TheTextWindowShowsWhatTheStartSceneLogged() {
+		Fresh(3);
+		System.IO.StringWriter output = new System.IO.StringWriter();
+		System.IO.TextWriter before = System.Console.Out;
+		System.Console.SetIn(new System.IO.StringReader("quit"));
+		System.Console.SetOut(output);
+		try { Program.Main(new string[0]); } finally { System.Console.SetOut(before); }
+		Assert.NotEmpty(EngineHost.Log);
+		Assert.StartsWith(string.Join(System.Environment.NewLine, EngineHost.Log), output.ToString());
 	}
 
 	[Fact]
@@ -102,6 +118,22 @@ public class GameJobTests {
 		Assert.Equal(LevelGeneration.currentRoom.template, Application.loadedLevel);
 		Walk("westGround_passage");
 		Assert.Equal("Town", Application.loadedLevelName);
+		Clean();
+	}
+
+	[Fact]
+	public void G15_OnARoomsFarFloorTheViewPansToTheSecondCameraAndBack() {
+		GameObject player = Play(2);
+		Walk("eastGround_passage");
+		while (Transition.Fading()) EngineHost.Frame();
+		Transform view = Camera.main.transform;
+		player.transform.position = new Vector3(0, 0, 12);
+		EngineHost.Frames(80);
+		Assert.Equal(20, view.position.z);
+		player.transform.position = Vector3.zero;
+		EngineHost.Frames(80);
+		Assert.Equal(0, view.position.z);
+		Assert.Equal(2, EngineHost.Log.Count(l => l == "offscreen!"));
 		Clean();
 	}
 
@@ -197,6 +229,17 @@ public class GameJobTests {
 		EngineHost.Button("Fire1");
 		EngineHost.Frame();
 		Assert.Contains("I ate a mushroom", EngineHost.Log);
+		Clean();
+	}
+
+	[Fact]
+	public void G7_AThingPickedUpInTheTownLeavesIt() {
+		GameObject player = Play(7);
+		GameObject cube = Before(player, Encyclopedia.Lookup("cube").CreateObject(Vector3.zero, Quaternion.identity));
+		EngineHost.Button("Fire1");
+		EngineHost.Frames(2);
+		Assert.Equal(1, player.GetComponent<Inventory>().itemCount("cube"));
+		Assert.True(cube == null);
 		Clean();
 	}
 

@@ -85,6 +85,24 @@ public class SlipsGameTests {
 	}
 
 	[Fact]
+	public void ASavedNpcThatComesBackLeavesTheOtherSaved() {
+		EngineHost.Reset();
+		Scenes.Register();
+		UnityEngine.Random.seed = 2;
+		NPCManager.savedNPCs = new UnityScript.Lang.Array();
+		for (int i = 0; i < 2; i++) {
+			NPCWalkerController npc = NPCManager.RandomNPC().GetComponent<NPCWalkerController>();
+			npc.characterName = "saved " + i;
+			NPCManager.AddNPC(npc);
+			Object.Destroy(npc.gameObject);
+		}
+		EngineHost.Frame();
+		GameObject back;
+		do back = NPCManager.RandomNPC(); while (NPCManager.savedNPCs.length == 2);
+		Assert.NotEqual(back.name, "Adult:" + ((NPCWalkerController)NPCManager.savedNPCs[0]).characterName);
+	}
+
+	[Fact]
 	public void GeneratedTemplateOneRoomsOpenOnlyWhereTheyConnect() {
 		for (int seed = 0; seed < 16; seed++) {
 			EngineHost.Reset();

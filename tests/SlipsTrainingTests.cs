@@ -65,9 +65,20 @@ public class SlipsTrainingTests {
 	public void AfterARunTheNextGenerationTrainsAndStarts() {
 		TrainingController controller = Scene("Training", 1, true, true);
 		PopulationController hunters = controller.populations[0];
-		for (int f = 0; f < 10 && hunters.generations.length < 2; f++) EngineHost.Frame();
+		for (int f = 0; f < 40 && (hunters.generations.length < 2 || controller.NeedTraining()); f++) EngineHost.Frame();
 		Assert.Equal(1, hunters.currentGeneration.nTrained);
 		Assert.True(AI<BaseAI_training>(hunters, 0).ready);
+	}
+
+	[Fact]
+	public void PreTrainingRunsOverFramesSoItsNodeShowsTheProgress() {
+		Generation generation = Scene("Training", 1, true, true).populations[0].currentGeneration;
+		Material node = ((GameObject)generation.progress[0]).renderer.material;
+		Assert.Equal(0, generation.nTrained);
+		Assert.InRange(node.color.g, 0.01f, 0.5f);
+		EngineHost.Frames(14);
+		Assert.Equal(1, generation.nTrained);
+		Assert.Equal(Color.green, node.color);
 	}
 
 	[Fact]
@@ -132,5 +143,56 @@ public class SlipsTrainingTests {
 		EngineHost.Frame();
 		Assert.NotNull(GameObject.Find("output"));
 		Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Exception"));
+	}
+
+	[Fact]
+	public void ARestartDropsTheOldLanesAndWatchesTheFirstLane() {
+		Scene("Training", 3, false, true);
+		System.Func<float[]> cameras = () => Object.FindObjectsOfType(typeof(Camera)).Select(c => ((Camera)c).transform.position.x).OrderBy(x => x).ToArray();
+		foreach (string key in new[] { "]", "p" }) {
+			EngineHost.Key(key);
+			EngineHost.Frame();
+		}
+		EngineHost.Click("restart");
+		EngineHost.Frame();
+		Assert.Equal(2, Object.FindObjectsOfType(typeof(MeshFilter)).Count(m => m.name == "Test Level(Clone)"));
+		Assert.Equal(new[] { 0f, 0f }, cameras());
+		EngineHost.Key("]");
+		EngineHost.Frame();
+		Assert.Equal(new[] { 0f, 12f }, cameras());
+	}
+
+	[Fact]
+	public void TheCompetitiveToggleChoosesThePopulationsWhenARunStarts() {
+		foreach (string scene in new[] { "Training", "Competition" }) {
+			TrainingController controller = Scene(scene, 2, false, false);
+			EngineHost.Click("settings");
+			EngineHost.Frames(2);
+			EngineHost.Click("Do competitive run");
+			EngineHost.Frame();
+			EngineHost.Click("start");
+			EngineHost.Frames(12);
+			Assert.Equal(scene == "Training" ? 2 : 1, controller.populations.Length);
+			Assert.True(controller.populations[0].generations.length > 2);
+			Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+		}
+	}
+
+	[Fact]
+	public void AnEmptyOrganismCountKeepsTheSubjectPrefabForTheNextStart() {
+		TrainingController controller = Scene("Training", 1, false, false);
+		foreach (string organisms in new[] { "", "2" }) {
+			EngineHost.Click("settings");
+			EngineHost.Frames(2);
+			EngineHost.Fill(0, organisms);
+			EngineHost.Frame();
+			EngineHost.Click("start");
+			EngineHost.Frames(6);
+			EngineHost.Key("p");
+			EngineHost.Frame();
+		}
+		Assert.Equal(2, controller.populations[0].currentGeneration.subjects.Length);
+		Assert.DoesNotContain(EngineHost.Log, l => l.StartsWith("Exception"));
+		Assert.Contains(EngineHost.Log, l => l.StartsWith("Error: Destroying assets"));
 	}
 }

@@ -55,7 +55,7 @@ public class TrainingJobTests {
 		NeuralNetwork copy = new NeuralNetwork(new Hash { { "hash", Brain.copyHash(brain.toHash()) } });
 		Hashtable input = (Hashtable)sets[1]["input"];
 		Assert.Equal(outputs, brain.run(input).Keys.Cast<string>().OrderBy(k => k));
-		Assert.Equal(brain.run(input)["jump"], copy.run(input)["jump"]);
+		Assert.Equal(System.Convert.ToSingle(brain.run(input)["jump"]), System.Convert.ToSingle(copy.run(input)["jump"]), 5); // sums may run in another key order
 		Assert.Equal("{\"a\":[1,{\"b\":[]}]}", Brain.hashToString(new Hash { { "a", new UnityScript.Lang.Array(1, new Hash { { "b", new UnityScript.Lang.Array() } }) } }));
 	}
 

@@ -14,8 +14,7 @@ namespace UnityEngine {
 
 		static bool IsNull(Object o) { return (object)o == null || o.Dead; }
 		public static bool operator ==(Object a, Object b) {
-			bool an = IsNull(a), bn = IsNull(b);
-			if (an || bn) return an && bn;
+			if ((object)a == null || (object)b == null) return IsNull(a) && IsNull(b);
 			return ReferenceEquals(a, b);
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }

@@ -1,5 +1,6 @@
 // Stand-in for the engine's physics: colliders as boxes, rigid bodies that fall and move by their
-// velocity, ray and sphere queries, and trigger/collision messages on overlap. No solver: bodies pass through.
+// velocity, ray and sphere queries, and trigger/collision messages on overlap. No solver: bodies pass through,
+// but a character controller's Move stops at colliders, axis by axis.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -45,9 +46,35 @@ namespace UnityEngine {
 	public class CharacterController : Collider {
 		public float stepOffset = 0.3f, slopeLimit = 45, radius = 0.5f, height = 2;
 		public Vector3 center = Vector3.zero;
+		// Each axis moves in turn and stops at the face of the nearest solid collider it would enter;
+		// colliders already overlapped by more than a hair are passed through.
 		public CollisionFlags Move(Vector3 motion) {
-			transform.position += motion;
-			return CollisionFlags.None;
+			CollisionFlags flags = CollisionFlags.None;
+			Vector3[] axes = { Vector3.right, Vector3.up, Vector3.forward };
+			for (int a = 0; a < 3; a++) {
+				float step = motion[a], sign = step > 0 ? 1 : -1;
+				if (step == 0) continue;
+				Bounds b = bounds;
+				ControllerColliderHit hit = null;
+				foreach (Collider c in Physics.Colliders(~0)) {
+					Bounds o = c.bounds;
+					if (c.isTrigger || c.gameObject == gameObject) continue;
+					bool across = true;
+					for (int i = 0; i < 3; i++) if (i != a && (b.max[i] <= o.min[i] || b.min[i] >= o.max[i])) across = false;
+					float gap = step > 0 ? o.min[a] - b.max[a] : b.min[a] - o.max[a];
+					if (!across || gap < -0.001f || gap >= step * sign) continue;
+					step = sign * Mathf.Max(gap, 0);
+					hit = new ControllerColliderHit();
+					hit.normal = -sign * axes[a];
+					hit.moveDirection = motion.normalized;
+				}
+				transform.position += step * axes[a];
+				if (hit == null) continue;
+				hit.point = bounds.center + (bounds.extents[a] * sign) * axes[a];
+				flags |= a != 1 ? CollisionFlags.Sides : sign < 0 ? CollisionFlags.Below : CollisionFlags.Above;
+				World.Send(gameObject, "OnControllerColliderHit", hit, false);
+			}
+			return flags;
 		}
 		public override Bounds bounds { get { return new Bounds(transform.TransformPoint(center), new Vector3(2 * radius, height, 2 * radius)); } }
 	}
@@ -74,6 +101,10 @@ namespace UnityEngine {
 			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) velocity.z = 0;
 			transform.position += velocity * dt;
 		}
+	}
+
+	public class ControllerColliderHit {
+		public Vector3 normal, point, moveDirection;
 	}
 
 	public class Collision {

@@ -261,6 +261,7 @@ namespace UnityEngine {
 		// Destroy and level loading
 		internal static void Destroy(Object obj, float delay) {
 			if (!obj) return;
+			if (obj.isAsset) { Debug.LogError("Destroying assets is not permitted: " + obj.name + " is kept."); return; }
 			toDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
 		}
 
@@ -280,7 +281,7 @@ namespace UnityEngine {
 				StopCoroutines((MonoBehaviour)obj);
 			}
 			obj.destroyed = true;
-			if (obj is Component && !(obj is Transform)) ((Component)obj).gameObject.components.RemoveAll(c => (object)c == obj); // by reference: two destroyed objects compare equal
+			if (obj is Component && !(obj is Transform)) ((Component)obj).gameObject.components.RemoveAll(c => (object)c == obj); // by reference
 		}
 
 		internal static void EndOfFrame() {
