@@ -51,14 +51,14 @@ namespace UnityEngine {
 		public CollisionFlags Move(Vector3 motion) {
 			CollisionFlags flags = CollisionFlags.None;
 			Vector3[] axes = { Vector3.right, Vector3.up, Vector3.forward };
+			List<Collider> solid = Physics.Colliders(~0).FindAll(c => !c.isTrigger && c.gameObject != gameObject);
 			for (int a = 0; a < 3; a++) {
 				float step = motion[a], sign = step > 0 ? 1 : -1;
 				if (step == 0) continue;
 				Bounds b = bounds;
 				ControllerColliderHit hit = null;
-				foreach (Collider c in Physics.Colliders(~0)) {
+				foreach (Collider c in solid) {
 					Bounds o = c.bounds;
-					if (c.isTrigger || c.gameObject == gameObject) continue;
 					bool across = true;
 					for (int i = 0; i < 3; i++) if (i != a && (b.max[i] <= o.min[i] || b.min[i] >= o.max[i])) across = false;
 					float gap = step > 0 ? o.min[a] - b.max[a] : b.min[a] - o.max[a];
