@@ -116,6 +116,7 @@ public static System.Collections.Hashtable copyHash(System.Collections.Hashtable
 					{"weights", new Boo.Lang.Hash()}
 				};
 			((System.Collections.Hashtable)wrapCopy["nodes"])[id] = nodeCopy;
+			if (node["weights"] != null) //input nodes from randomNode have none
 			foreach (object key in ((System.Collections.Hashtable)node["weights"]).Keys ) {
 				((System.Collections.Hashtable)nodeCopy["weights"])[key] = ((System.Collections.Hashtable)node["weights"])[key];
 			}
@@ -211,11 +212,11 @@ public static NeuralNetwork Crossover (object brainClass, object parent1, object
 	int total;
 	int split;
 	
-	if (Boo.Lang.Runtime.RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(parent1, "doTraining"))) {
+	if (Boo.Lang.Runtime.RuntimeServices.ToBool(UnityScript.Lang.UnityRuntimeServices.GetProperty(parent1 ?? parent2 ?? subject, "doTraining"))) { //a missing parent is checked below
 		child = new NeuralNetwork((System.Collections.Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(Boo.Lang.Runtime.RuntimeServices.Invoke(brainClass, "netParams", new object[0]), typeof(System.Collections.Hashtable)));
 		if (!Boo.Lang.Runtime.RuntimeServices.ToBool(parent1) || !Boo.Lang.Runtime.RuntimeServices.ToBool(parent2)) {
 			UnityEngine.Debug.Log("ERROR! Missing 1 or more parent!");
-			Boo.Lang.Runtime.RuntimeServices.SetProperty(subject, "trainingSets", generateTrainingSets(typeof(HunterAI_training)));
+			Boo.Lang.Runtime.RuntimeServices.SetProperty(subject, "trainingSets", generateTrainingSets(brainClass));
 			return child;
 		}
 		//select first training set section from parent1 and append remaining from parent2
@@ -246,7 +247,7 @@ public static NeuralNetwork Crossover (object brainClass, object parent1, object
 		if (!Boo.Lang.Runtime.RuntimeServices.ToBool(parent1) || !Boo.Lang.Runtime.RuntimeServices.ToBool(parent2)) {
 			UnityEngine.Debug.Log("ERROR! Missing 1 or more parent!");
 			child = new NeuralNetwork(new Boo.Lang.Hash {
-				{"hash", randomBrainHash(typeof(HunterAI_training), (int)2, 8)}
+				{"hash", randomBrainHash(brainClass, (int)2, 8)}
 			});
 			return child;
 		}
@@ -272,7 +273,7 @@ public static NeuralNetwork Crossover (object brainClass, object parent1, object
 		foreach (object id in nodesChild.Keys ) {
 			if (count >= idx) {
 				object mateNode = Boo.Lang.Runtime.RuntimeServices.GetSlice(Boo.Lang.Runtime.RuntimeServices.GetSlice(Boo.Lang.Runtime.RuntimeServices.GetSlice(parent2Hash["layers"], string.Empty, new object[]{split}), string.Empty, new object[]{"nodes"}), string.Empty, new object[]{id});
-				((System.Collections.Hashtable)nodesChild[id])["weights"] = Boo.Lang.Runtime.RuntimeServices.GetSlice(mateNode, string.Empty, new object[]{"weights"});
+				((System.Collections.Hashtable)nodesChild[id])["weights"] = new Boo.Lang.Hash((System.Collections.IDictionary)Boo.Lang.Runtime.RuntimeServices.GetSlice(mateNode, string.Empty, new object[]{"weights"})); //a copy: parent2's network keeps its own
 				((System.Collections.Hashtable)nodesChild[id])["bias"] = Boo.Lang.Runtime.RuntimeServices.GetSlice(mateNode, string.Empty, new object[]{"bias"});
 			}
 			count++;
@@ -284,7 +285,7 @@ public static NeuralNetwork Crossover (object brainClass, object parent1, object
 			//randomly change random weight of random node of random layer
 			//random layer
 			idx = UnityEngine.Random.Range(0, (int)layersChild.length);
-			nodesChild = (System.Collections.Hashtable)layersChild[idx];
+			nodesChild = (System.Collections.Hashtable)((System.Collections.Hashtable)layersChild[idx])["nodes"];
 			
 				//random node
 				System.Collections.Hashtable node = (System.Collections.Hashtable)nodesChild[randomKey(nodesChild)];
@@ -292,13 +293,15 @@ public static NeuralNetwork Crossover (object brainClass, object parent1, object
 				//tweak weights 33% of the time
 				if (UnityEngine.Random.Range((float)0, (float)1) < 0.33f) {
 					foreach (object key in nodesChild.Keys) {
-						if (Boo.Lang.Runtime.RuntimeServices.ToBool(((System.Collections.Hashtable)nodesChild[key])["weights"]))
-							((System.Collections.Hashtable)nodesChild[key])["weights"] = Boo.Lang.Runtime.RuntimeServices.InvokeBinaryOperator("op_Addition", ((System.Collections.Hashtable)nodesChild[key])["weights"], UnityEngine.Random.Range(-.25f,.25f));
+						System.Collections.Hashtable weights = (System.Collections.Hashtable)((System.Collections.Hashtable)nodesChild[key])["weights"];
+						if (Boo.Lang.Runtime.RuntimeServices.ToBool(weights))
+							foreach (object fromId in new System.Collections.ArrayList(weights.Keys))
+								weights[fromId] = System.Convert.ToSingle(weights[fromId]) + UnityEngine.Random.Range(-.25f,.25f);
 					}
 				}
 				else {
-					if (Boo.Lang.Runtime.RuntimeServices.ToBool(node["weights"]))
-						node["weights"] = randomWeight();
+					if (Boo.Lang.Runtime.RuntimeServices.ToBool(node["weights"]) && ((System.Collections.Hashtable)node["weights"]).Count > 0)
+						((System.Collections.Hashtable)node["weights"])[randomKey((System.Collections.Hashtable)node["weights"])] = randomWeight();
 				}
 		}
 		child = new NeuralNetwork(new Boo.Lang.Hash {

@@ -87,10 +87,10 @@ public class Entry{
 			var starter=created.GetComponentInChildren(typeof(exSprite)) as exSprite;
 			var atlases=(GameObject.Find("Atlases").GetComponent(typeof(Atlases)) as Atlases);
 		
+			string s=d["sprite"] as string; //a range is picked once, for every atlas
 			//finding maximus atlasus
 			foreach(exAtlas maximus in atlases.atlases)
 			{	
-				string s=d["sprite"] as string;
 				if(s.Contains("["))
 				{
 					//if sprite is randomized

@@ -12,15 +12,23 @@ public class Geometry
 	}
 	 public static Bounds getBoundsOfTransform(Transform t) {
          Bounds bounds = new Bounds(Vector3.zero,Vector3.zero);
+         bool empty = true; //the first point measured starts the box, so the origin is in it only when measured
          MeshFilter filter = t.gameObject.GetComponent(typeof(MeshFilter)) as MeshFilter;
          if(filter!=null){
+         	bounds = new Bounds(filter.sharedMesh.bounds.min, Vector3.zero);
+         	empty = false;
          	bounds.Encapsulate(filter.sharedMesh.bounds.min);
 			bounds.Encapsulate(filter.sharedMesh.bounds.max);
 		}
          foreach (Transform tr in t) {
+         	if(tr.GetComponentInChildren(typeof(MeshFilter)) == null) continue; //nothing measured below it
          	Bounds b = getBoundsOfTransform(tr);
-             bounds.Encapsulate(b.min);
-			bounds.Encapsulate(b.max);
+         	//a child's box is in the child's space: its corners are brought into this one's
+         	Vector3 min = t.InverseTransformPoint(tr.TransformPoint(b.min)), max = t.InverseTransformPoint(tr.TransformPoint(b.max));
+         	if(empty) bounds = new Bounds(min, Vector3.zero);
+         	empty = false;
+             bounds.Encapsulate(min);
+			bounds.Encapsulate(max);
          }
          return bounds;
      }

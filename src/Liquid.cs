@@ -39,7 +39,7 @@ public class Liquid : MonoBehaviour
 	public virtual  void Start()
 	{
 		layerMask = 1 << layerMask;
-		collidersInRange = Physics.OverlapSphere(transform.position, search_distance);
+		collidersInRange = Physics.OverlapSphere(transform.position, search_distance, layerMask);
 	}
 
 	public virtual  void Update()
@@ -78,7 +78,7 @@ public class Liquid : MonoBehaviour
 			} else {
 				Vector3 rel_pos = new Vector3(atom.position.x - (transform.position.x), atom.position.y - (transform.position.y), atom.position.z - (transform.position.z));
 				RelMagnitude = rel_pos.magnitude;
-				Vector3.Normalize(rel_pos);
+				rel_pos = Vector3.Normalize(rel_pos);
 				// Equal and opposite forces along the offset pull the two bodies together.
 				if (RelMagnitude > search_min) {
 					col.attachedRigidbody.AddForce(-strength * (rel_pos));

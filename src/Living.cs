@@ -19,7 +19,7 @@ public class Living : MonoBehaviour
 		{
 			hitpoints.currentHP = hitpoints.currentHP - 1;
 		}
-		if (!(hitpoints.currentHP > 0))
+		if (hitpoints && !(hitpoints.currentHP > 0))
 		{
 			CharacterMotor motor = (CharacterMotor) gameObject.GetComponent(typeof(CharacterMotor));
 			motor.canControl = false;

@@ -125,6 +125,7 @@ public class NetDisplay : MonoBehaviour
 				}
 			}
 			currentGeneration.displays=null;
+			Destroy(graphTex);
 			graphTex=null;
 			Destroy(displays);
 			enabled=false; // no Update on the cleared displays before the end-of-frame destroy

@@ -135,6 +135,7 @@ public class NeuralNetwork
 
 		iterations=iterations==0? 20000:iterations;
 		errorThresh=errorThresh==0? 0.007f:errorThresh;
+		resolution=resolution==0? 10:resolution;
 
 		float error = 1;
 		float sum = 0;

@@ -22,7 +22,7 @@ public class PauseMenu : MonoBehaviour
 		var script = (PauseMenu) menu.AddComponent(typeof(PauseMenu));
 		script.rect = menuRect;
 		script.text = "Paused";
-		if (Time.timeScale > 0) savedTimeScale = Time.timeScale; // opened over a paused game (settings cancelled, graph exported) it keeps the running scale
+		if (Time.timeScale > 0) savedTimeScale = Time.timeScale; // opened over a paused game (settings cancelled) it keeps the running scale
 		Time.timeScale = 0f;
 	}
 
@@ -45,6 +45,7 @@ public class PauseMenu : MonoBehaviour
 			var value = Chart.exportChart(generations);
 			if (generations != null) { value += colony.exportSettings(); };
 			BrainOutputWindow.Alert(value);
+			Time.timeScale = savedTimeScale;
 			Destroy(gameObject);
 		}
 		if (GUI.Button(buttonRect(), "settings"))

@@ -430,7 +430,7 @@ public class PopulationController : MonoBehaviour
 			{
 				GameObject gameObject = item;
 				baseAI_training = (BaseAI_training)gameObject.GetComponent(typeof(BaseAI_training));
-				baseAI_training.probability = num2 + baseAI_training.fitness / num;
+				baseAI_training.probability = num2 + (num > 0f ? baseAI_training.fitness / num : 1f / (float)array.length); // with no fitness at all, each is as likely
 				num2 = baseAI_training.probability;
 			}
 			return array;

@@ -96,7 +96,8 @@ public class RoomScript : MonoBehaviour
 	public virtual void ApplyTransformData (Transform t, Room room)
 	{
 		// apply the transform to this parent object, then check for children.
-		Bounds myBounds = (t.GetComponentInChildren<Renderer>()).bounds;
+		Renderer myRenderer = t.GetComponentInChildren<Renderer>(); // none under an empty marker or a light
+		Bounds myBounds = myRenderer ? myRenderer.bounds : default(Bounds);
 		
 		if (t.parent)
 		{

@@ -258,12 +258,12 @@ public class SimplifiedCharacterMotor : MonoBehaviour {
 	            jumping.lastButtonDownTime = -100;
 	            jumping.holdingJumpButton = true;
 	            
-	            // The takeoff direction blends from -gravityDirection toward -groundNormal, by
+	            // The takeoff direction blends from -gravityDirection toward groundNormal, by
 	            // steepPerpAmount on too-steep ground and by perpAmount otherwise.
 	            if (TooSteep())
-	                jumping.jumpDir = Vector3.Slerp (-gravityDirection, -groundNormal, jumping.steepPerpAmount);
+	                jumping.jumpDir = Vector3.Slerp (-gravityDirection, groundNormal, jumping.steepPerpAmount);
 	            else
-	                jumping.jumpDir = Vector3.Slerp (-gravityDirection, -groundNormal, jumping.perpAmount);
+	                jumping.jumpDir = Vector3.Slerp (-gravityDirection, groundNormal, jumping.perpAmount);
 	            
 	            // Clearing y first stops the grounded downward push from eating into the takeoff
 	            // speed.

@@ -36,6 +36,6 @@ public class Splat
 
 		UnityEngine.Object.Destroy(sp, 5+UnityEngine.Random.Range(0f, 1.5f));
 
-		return null;
+		return sp;
 	}
 }

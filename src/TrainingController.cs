@@ -91,7 +91,7 @@ using System.Reflection;
 			runStarted = Time.time;
 			yield return new WaitForSeconds(runLength);
 			bool endRun = false;
-			foreach(PopulationController controller in populations) endRun = controller.GetNextCourse(); //if the controllers are outside of their bounds, run of all controllers ends
+			foreach(PopulationController controller in populations) endRun = controller.GetNextCourse() || endRun; //if the controllers are outside of their bounds, run of all controllers ends
 			foreach(PopulationController controller in populations){
 				if(endRun){
 					controller.EndCurrentRun();

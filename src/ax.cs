@@ -43,7 +43,7 @@ public class ax : MonoBehaviour
 		// The inspector value is a layer number: 5 becomes the bit mask 32.
 		layerMask = 1 << layerMask;
 		search_distance = spacing * 2;
-		collidersInRange = Physics.OverlapSphere(transform.position, search_distance);
+		collidersInRange = Physics.OverlapSphere(transform.position, search_distance, layerMask);
 		// One factor in 0.7 to 1.2 sets both spacing and scale: a factor of 1.0 gives spacing 3
 		// and scale 9 with the defaults.
 		Randoms = UnityEngine.Random.Range(0.7f, 1.2f);
@@ -82,15 +82,15 @@ public class ax : MonoBehaviour
 			} else {
 				Vector3 rel_pos = new Vector3(atom.position.x - (transform.position.x), atom.position.y - (transform.position.y), atom.position.z - (transform.position.z));
 				RelMagnitude = rel_pos.magnitude;
-				Vector3.Normalize(rel_pos);
+				rel_pos = Vector3.Normalize(rel_pos);
 				if (RelMagnitude > actual_spacing) {
 					// Beyond the spacing the bodies move toward each other: at distance 4 on x
-					// with spacing 3, this body gains 0.1 × 4 × 1 × 0.05 = 0.02 along x.
+					// with spacing 3, this body gains 0.1 × 1 × 1 × 0.05 = 0.005 along x.
 					col.attachedRigidbody.velocity += -strength * (rel_pos) * (RelMagnitude - actual_spacing) * 0.05f;
 					rigidbody.velocity += strength * (rel_pos) * (RelMagnitude - actual_spacing) * 0.05f;
 				} else if (RelMagnitude < actual_spacing) {
 					// Inside the spacing the factor is 15 and the sign flips: at distance 2 this
-					// body gains -3 along x, away from the other.
+					// body gains -1.5 along x, away from the other.
 					col.attachedRigidbody.velocity += -strength * (rel_pos) * (RelMagnitude - actual_spacing) * 15;
 					rigidbody.velocity += strength * (rel_pos) * (RelMagnitude - actual_spacing) * 15;
 				}

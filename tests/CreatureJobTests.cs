@@ -166,6 +166,18 @@ public class CreatureJobTests {
 		Assert.InRange(patroller.transform.position.x, -1.6f, 1.6f);
 		Assert.True(prey == null);
 		Assert.NotNull(GameObject.Find("Corpse(Clone)"));
+		GameObject stalker = Make("stalker", new Vector3(0, 0, 40), typeof(BoxCollider), typeof(Rigidbody), typeof(HunterController));
+		SphereCollider sphere = Make("hunt sphere", new Vector3(0, 0, 40), typeof(SphereCollider)).GetComponent<SphereCollider>();
+		sphere.radius = 4;
+		sphere.isTrigger = true;
+		sphere.transform.parent = stalker.transform;
+		sphere.gameObject.AddComponent(typeof(HuntSphereController));
+		HunterController chaser = stalker.GetComponent<HunterController>();
+		chaser.target = Make("quarry", new Vector3(0, 0, 43), typeof(BoxCollider));
+		EngineHost.Frame();
+		chaser.target.transform.position = new Vector3(0, 0, 90);
+		EngineHost.Frame();
+		Assert.Null(chaser.target); // it left the hunt sphere
 	}
 
 	[Fact]
@@ -274,6 +286,11 @@ public class CreatureJobTests {
 		EngineHost.Frames(5);
 		Assert.True(liquid[0].rigidbody.velocity.x > 0 && liquid[1].rigidbody.velocity.x < 0);
 		Assert.True(atoms[0].rigidbody.velocity.x < 0 && atoms[1].rigidbody.velocity.x > 0);
+		foreach (GameObject go in atoms) go.rigidbody.velocity = Vector3.zero;
+		atoms[1].transform.position = atoms[0].transform.position + new Vector3(0.5f, 0, 0);
+		float spacing = atoms[0].transform.localScale.x / 3; // the scale is spacing times Scaling
+		atoms[0].GetComponent<ax>().repel(atoms[1].collider);
+		Assert.Equal(1.5f * (spacing - 0.5f), atoms[1].rigidbody.velocity.x, 3); // strength × direction × (spacing - distance) × 15
 	}
 
 	[Fact]

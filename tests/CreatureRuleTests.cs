@@ -110,7 +110,12 @@ public class CreatureRuleTests {
 		float takeoff = Mathf.Sqrt(80);
 		m[2].SetVelocity(Vector3.zero);
 		foreach (SimplifiedCharacterMotor s in m) { s.groundNormal = Vector3.up; s.inputJump = true; }
+		SimplifiedCharacterMotor slope = Make<SimplifiedCharacterMotor>("slope jumper", new Vector3(20, 0, 0), typeof(Rigidbody), typeof(SimplifiedCharacterMotor));
+		slope.jumping.perpAmount = 1;
+		slope.groundNormal = new Vector3(0.6f, 0.8f, 0);
+		slope.inputJump = true;
 		EngineHost.Frame();
+		Assert.True(slope.movement.velocity.x > 0 && slope.movement.velocity.y > 0); // off the slope, along its normal
 		m[1].inputJump = false;
 		EngineHost.Frames(10);
 		Assert.Equal(takeoff, m[0].movement.velocity.y, 3);
@@ -165,12 +170,13 @@ public class CreatureRuleTests {
 		MeshFilter outer = Make<MeshFilter>("outer", new Vector3(10, 0, 0), typeof(MeshFilter));
 		MeshFilter inner = Make<MeshFilter>("inner", new Vector3(50, 0, 0), typeof(MeshFilter));
 		inner.transform.parent = outer.transform;
-		outer.mesh.bounds = new Bounds(new Vector3(1, 0, 0), new Vector3(4, 2, 2));
+		outer.mesh.bounds = new Bounds(new Vector3(3, 0, 0), new Vector3(4, 2, 2));
 		inner.mesh.bounds = new Bounds(new Vector3(0, 0, 3), new Vector3(2, 2, 2));
-		Bounds b = Geometry.getBounds(outer.gameObject);
-		Assert.Equal(new Vector3(-1, -1, -1), b.min);
-		Assert.Equal(new Vector3(3, 1, 4), b.max);
-		Assert.Equal(new Vector3(11, 0, 0), Geometry.findCenter(outer.gameObject));
+		new GameObject("light").transform.parent = outer.transform;
+		Bounds b = Geometry.getBounds(outer.gameObject); // in outer's space, without its origin: the child 40 along x
+		Assert.Equal(new Vector3(1, -1, -1), b.min);
+		Assert.Equal(new Vector3(41, 1, 4), b.max);
+		Assert.Equal(new Vector3(13, 0, 0), Geometry.findCenter(outer.gameObject));
 	}
 
 	[Fact]

@@ -70,8 +70,9 @@ public class GameRuleTests {
 		EngineHost.Reset();
 		new GameObject("camera") { tag = "MainCamera" }.AddComponent(typeof(Camera));
 		Reply reply = new Reply();
-		SpeechScript.MakeSpeechBubble(new GameObject("npc"), "pick", new Array("a", "b", "c"), reply);
+		SpeechScript.MakeSpeechBubble(new GameObject("npc") { transform = { position = new Vector3(0, 5, 10) } }, "pick", new Array("a", "b", "c"), reply);
 		Assert.Equal(0, Time.timeScale);
+		Assert.Equal(50, SpeechScript.activeDialog.GetComponent<SpeechScript>().bubbleRect.y); // 150 down the screen, the box ends 20 above
 		EngineHost.Key("up");
 		EngineHost.Frame();
 		EngineHost.Button("Fire1");
@@ -163,6 +164,17 @@ public class GameRuleTests {
 		Assert.Same(npc.quest, Quest.activeQuest);
 		Assert.Equal(1, PlayerController.player.GetComponent<Inventory>().itemCount("rock"));
 		Quest.activeQuest = null;
+	}
+
+	[Fact]
+	public void ARoomSetsUpAroundAMarkerWithNothingToDraw() {
+		EngineHost.Reset();
+		Scenes.Register();
+		EngineHost.LoadScene("Room1");
+		GameObject room = GameObject.FindWithTag("room");
+		new GameObject("light").transform.parent = room.transform;
+		room.GetComponent<RoomScript>().ApplyRoomData(new Room(1));
+		Assert.False(GameObject.Find("area").renderer.enabled);
 	}
 
 	[Fact]

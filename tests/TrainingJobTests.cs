@@ -53,6 +53,7 @@ public class TrainingJobTests {
 		Assert.True(before.Split(',').Zip(after.Split(','), (a, b) => a == b ? 0 : 1).Sum() <= 1);
 		NeuralNetwork brain = new NeuralNetwork(new Hash { { "hash", Brain.randomBrainHash(typeof(HunterAI_training), 2, 8) } });
 		NeuralNetwork copy = new NeuralNetwork(new Hash { { "hash", Brain.copyHash(brain.toHash()) } });
+		Assert.Equal(new[] { 13, 8, 8, 9 }, new NeuralNetwork(new Hash { { "hash", Brain.copyHash(Brain.randomBrainHash(typeof(HunterAI_training), 2, 8)) } }).layers.Select(l => l.nodes.Count));
 		Hashtable input = (Hashtable)sets[1]["input"];
 		Assert.Equal(outputs, brain.run(input).Keys.Cast<string>().OrderBy(k => k));
 		Assert.Equal(System.Convert.ToSingle(brain.run(input)["jump"]), System.Convert.ToSingle(copy.run(input)["jump"]), 5); // sums may run in another key order
@@ -138,6 +139,7 @@ public class TrainingJobTests {
 		string text = ((BrainOutputWindow)Object.FindObjectOfType(typeof(BrainOutputWindow))).text;
 		Assert.StartsWith("<table><caption>run length:2</caption>", text);
 		Assert.Contains("<dt>Population Size</dt><dd>3</dd>", text);
+		Assert.Equal(2, Time.timeScale);
 		EngineHost.Click("close");
 		EngineHost.Key("space");
 		EngineHost.Frame();

@@ -42,23 +42,34 @@ public class TrainingRuleTests {
 	}
 
 	[Fact]
-	public void CrossoverOfHashesTakesParent2FromARandomNodeOfOneLayerAndAMissingParentGivesARandomBrain() {
+	public void CrossoverOfHashesSplicesParent2FromARandomNodeMutatesOneWeightOrOneLayerAndAMissingParentGivesARandomBrain() {
 		EngineHost.Reset();
-		System.Func<Node, Node, bool> Same = (a, b) => a.bias == b.bias && a.weights.Keys.Cast<object>().All(k => a.weights[k].Equals(b.weights[k]));
-		int splicedRuns = 0;
-		for (int seed = 1; seed <= 6; seed++) {
+		System.Func<Node, Node, float[]> Offs = (a, b) => a.weights.Keys.Cast<object>().Select(k => System.Math.Abs(System.Convert.ToSingle(a.weights[k]) - System.Convert.ToSingle(b.weights[k]))).Where(d => d > 0).ToArray();
+		System.Func<Node, Node, bool> Same = (a, b) => a.bias == b.bias && Offs(a, b).Length == 0;
+		int splicedRuns = 0, edits = 0, tweaks = 0;
+		for (int seed = 1; seed <= 40; seed++) {
 			UnityEngine.Random.seed = seed;
 			BaseAI_training p1 = Subject(new NeuralNetwork(new Hash { { "hash", Brain.randomBrainHash(typeof(HunterAI_training), 2, 8) } }));
 			BaseAI_training p2 = Subject(new NeuralNetwork(new Hash { { "hash", Brain.randomBrainHash(typeof(HunterAI_training), 2, 8) } }));
+			int mutations = EngineHost.Log.Count(l => l == "mutation!");
 			Layer[] child = Brain.Crossover(typeof(HunterAI_training), p1, p2).layers;
+			bool mutated = EngineHost.Log.Count(l => l == "mutation!") > mutations;
 			UnityScript.Lang.Array order = (UnityScript.Lang.Array)Brain.copyHash(p1.brain.toHash())["layers"];
 			int spliced = 0;
+			System.Collections.Generic.List<bool> changed = new System.Collections.Generic.List<bool>(); // true: one weight edited
+			System.Collections.Generic.HashSet<int> changedLayers = new System.Collections.Generic.HashSet<int>();
 			for (int l = 0; l < child.Length; l++) {
 				bool fromP2 = false;
 				foreach (object id in ((Hashtable)((Hashtable)order[l])["nodes"]).Keys) {
 					Node c = (Node)child[l].nodes[id], n1 = (Node)p1.brain.layers[l].nodes[id], n2 = (Node)p2.brain.layers[l].nodes[id];
+					Assert.NotSame(n2.weights, c.weights);
 					bool is1 = Same(c, n1), is2 = Same(c, n2);
-					Assert.True(is1 || is2);
+					if (!is1 && !is2) { // mutated: off its parent's node by one weight, or by up to 0.25 in each
+						Assert.Contains(new[] { Offs(c, n1), Offs(c, n2) }, o => o.Length == 1 || o.All(d => d <= 0.2501f));
+						changed.Add(Offs(c, n1).Length == 1 || Offs(c, n2).Length == 1);
+						changedLayers.Add(l);
+						continue;
+					}
 					Assert.True(!fromP2 || is2);
 					fromP2 |= is2 && !is1;
 				}
@@ -66,11 +77,21 @@ public class TrainingRuleTests {
 			}
 			Assert.True(spliced <= 1);
 			splicedRuns += spliced;
+			if (changed.Count == 0) continue;
+			Assert.True(mutated);
+			int layer = Assert.Single(changedLayers);
+			if (changed.Count == 1 && changed[0]) { edits++; continue; }
+			Assert.Equal(child[layer].nodes.Count, changed.Count(edit => !edit));
+			tweaks++;
 		}
-		Assert.True(splicedRuns > 0);
+		Assert.True(splicedRuns > 0 && edits > 0 && tweaks > 0);
 		NeuralNetwork random = Brain.Crossover(typeof(HunterAI_training), Subject(null), null);
 		Assert.Contains("ERROR! Missing 1 or more parent!", EngineHost.Log);
 		Assert.Equal(new[] { 13, 8, 8, 9 }, random.layers.Select(l => l.nodes.Count));
+		BaseAI_training trained = Subject(null), next = Subject(null);
+		trained.doTraining = true;
+		Brain.Crossover(typeof(HunterAI_training), null, trained, next);
+		Assert.Equal(10, next.trainingSets.Length);
 	}
 
 	[Fact]
@@ -109,6 +130,10 @@ public class TrainingRuleTests {
 		int[] picks = new int[3];
 		for (int i = 0; i < 700; i++) picks[System.Array.IndexOf(generation.subjects, population.RandomParent(ranked).gameObject)]++;
 		Assert.All(new[] { 100, 400, 200 }.Zip(picks, (expected, got) => got - expected), off => Assert.InRange(off, -40, 40));
+		foreach (GameObject s in generation.subjects) s.GetComponent<BaseAI_training>().fitness = -10; // every score clamped to zero
+		ranked = population.CalculateFitness(generation, true);
+		Assert.Equal(new[] { 1 / 3.0, 2 / 3.0, 1 }, ranked.ToBuiltin(typeof(GameObject)).Cast<GameObject>().Select(s => (double)s.GetComponent<BaseAI_training>().probability), (a, b) => System.Math.Abs(a - b) < 1e-6);
+		Assert.NotNull(population.RandomParent(ranked));
 	}
 
 	[Fact]
