@@ -65,8 +65,9 @@ public class TrainingRuleTests {
 					Assert.NotSame(n2.weights, c.weights);
 					bool is1 = Same(c, n1), is2 = Same(c, n2);
 					if (!is1 && !is2) { // mutated: off its parent's node by one weight, or by up to 0.25 in each
-						Assert.Contains(new[] { Offs(c, n1), Offs(c, n2) }, o => o.Length == 1 || o.All(d => d <= 0.2501f));
-						changed.Add(Offs(c, n1).Length == 1 || Offs(c, n2).Length == 1);
+						float[][] offs = { Offs(c, n1), Offs(c, n2) };
+						Assert.Contains(offs, o => o.Length == 1 || o.All(d => d <= 0.2501f));
+						changed.Add(offs.Any(o => o.Length == 1));
 						changedLayers.Add(l);
 						continue;
 					}
