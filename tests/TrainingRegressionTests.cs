@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class SlipsTrainingTests {
+public class TrainingRegressionTests {
 	// Loads the scene with small settings; with start, clicks the pause menu's "start" (Go).
 	static TrainingController Scene(string name, int organisms, bool training, bool start) {
 		EngineHost.Reset();

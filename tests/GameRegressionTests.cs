@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class SlipsGameTests {
+public class GameRegressionTests {
 	// A Ruminant with FSM, Hitpoints and an animated sprite child, grass 3 units away, and the main camera.
 	static GameObject Grazer() {
 		EngineHost.AddAsset("animations/cow - move", new exSpriteAnimClip { name = "cow - move", wrapMode = WrapMode.Loop });

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-public class BuildGapsTests {
+public class SupportingClassTests {
 	class Listener : MonoBehaviour {
 		public Notification got;
 		void playerInstantiated(Notification n) { got = n; }
