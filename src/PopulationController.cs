@@ -56,8 +56,7 @@ public class PopulationController : MonoBehaviour
 
 	public virtual void InitializeRun()
 	{
-		Course[] array = refs.courses;
-		foreach (Course course in array)
+		foreach (Course course in refs.courses)
 		{
 			if (course.target)
 			{
@@ -75,19 +74,19 @@ public class PopulationController : MonoBehaviour
 		levels[0] = refs.testLevel;
 		cameras = new Array();
 		cameras[0] = refs.firstCamera;
-		Transform transform = refs.firstCamera.gameObject.transform.parent;
+		Transform cameraParent = refs.firstCamera.gameObject.transform.parent;
 		for (int j = 1; j < settings.numOrganisms; j++)
 		{
-			GameObject gameObject = (GameObject)Instantiate(refs.testLevel);
-			gameObject.transform.parent = refs.testLevel.transform.parent;
-			gameObject.transform.position = new Vector3((float)j * courseOffset, 0f, 0f);
-			levels[j] = gameObject;
-			GameObject gameObject2 = (GameObject)Instantiate(refs.firstCamera.gameObject);
-			gameObject2.transform.parent = transform;
-			Vector3 position = refs.firstCamera.gameObject.transform.position;
-			gameObject2.transform.position = new Vector3((float)j * courseOffset + position.x, position.y, position.z);
-			gameObject2.active = false;
-			cameras[j] = (Camera)gameObject2.GetComponent(typeof(Camera));
+			GameObject level = (GameObject)Instantiate(refs.testLevel);
+			level.transform.parent = refs.testLevel.transform.parent;
+			level.transform.position = new Vector3(j * courseOffset, 0f, 0f);
+			levels[j] = level;
+			GameObject laneCamera = (GameObject)Instantiate(refs.firstCamera.gameObject);
+			laneCamera.transform.parent = cameraParent;
+			Vector3 firstCameraPos = refs.firstCamera.gameObject.transform.position;
+			laneCamera.transform.position = new Vector3(j * courseOffset + firstCameraPos.x, firstCameraPos.y, firstCameraPos.z);
+			laneCamera.active = false;
+			cameras[j] = (Camera)laneCamera.GetComponent(typeof(Camera));
 		}
 	}
 
@@ -109,100 +108,98 @@ public class PopulationController : MonoBehaviour
 	{
 		if (settings.doTraining)
 		{
-			BaseAI_training baseAI_training = hunter;
-			object obj = RuntimeServices.Invoke(TrainingClass, "netParams", new object[0]);
-			if (!(obj is Hashtable))
+			object trainingParams = RuntimeServices.Invoke(TrainingClass, "netParams", new object[0]);
+			if (!(trainingParams is Hashtable))
 			{
-				obj = RuntimeServices.Coerce(obj, typeof(Hashtable));
+				trainingParams = RuntimeServices.Coerce(trainingParams, typeof(Hashtable));
 			}
-			((BaseAI)baseAI_training).brain = new NeuralNetwork((Hashtable)obj);
+			hunter.brain = new NeuralNetwork((Hashtable)trainingParams);
 			hunter.trainingSets = Brain.generateTrainingSets(TrainingClass);
 			return;
 		}
-		bool value = RuntimeServices.UnboxBoolean(RuntimeServices.GetSlice(RuntimeServices.Invoke(TrainingClass, "netParams", new object[0]), string.Empty, new object[] { "backPropogation" }));
-		BaseAI_training baseAI_training2 = hunter;
-		Hashtable hashtable = new Boo.Lang.Hash();
-		hashtable.Add("hash", Brain.randomBrainHash(TrainingClass, 2, 8));
-		hashtable.Add("backPropogation", value);
-		((BaseAI)baseAI_training2).brain = new NeuralNetwork(hashtable);
+		bool backPropogation = RuntimeServices.UnboxBoolean(RuntimeServices.GetSlice(RuntimeServices.Invoke(TrainingClass, "netParams", new object[0]), string.Empty, new object[] { "backPropogation" }));
+		Hashtable brainParams = new Boo.Lang.Hash();
+		brainParams.Add("hash", Brain.randomBrainHash(TrainingClass, 2, 8));
+		brainParams.Add("backPropogation", backPropogation);
+		hunter.brain = new NeuralNetwork(brainParams);
 		hunter.ready = true;
 	}
 
 	public virtual void CreateProgressNode(Generation generation, int index)
 	{
-		GameObject gameObject = (GameObject)Instantiate(Resources.Load("node"));
-		gameObject.transform.parent = this.gameObject.transform;
-		gameObject.transform.localPosition = new Vector3((float)(index % 10) * 2f, (Mathf.Round(index / 10) + 1f) * 2f, 0f);
-		gameObject.renderer.material.color = Color.red;
-		generation.progress[index] = gameObject;
+		GameObject node = (GameObject)Instantiate(Resources.Load("node"));
+		node.transform.parent = this.gameObject.transform;
+		node.transform.localPosition = new Vector3((index % 10) * 2f, (Mathf.Round(index / 10) + 1f) * 2f, 0f);
+		node.renderer.material.color = Color.red;
+		generation.progress[index] = node;
 	}
 
 	public virtual void CreatePopulation(Generation generation)
 	{
-		Array array = new Array();
-		array[0] = refs.testSubject;
+		Array population = new Array();
+		population[0] = refs.testSubject;
 		MakeRandomBrain((BaseAI_training)refs.testSubject.GetComponent(typeof(BaseAI_training)));
 		for (int i = 0; i < settings.numOrganisms; i++)
 		{
-			GameObject obj = (GameObject)Instantiate(refs.testSubject);
-			BaseAI_training baseAI_training = (BaseAI_training)obj.GetComponent(typeof(BaseAI_training));
-			Vector3 outer = startPos;
-			baseAI_training.setStartPos(new Vector3((float)i * courseOffset + outer.x, outer.y, outer.z));
-			baseAI_training.doTraining = settings.doTraining;
+			GameObject subject = (GameObject)Instantiate(refs.testSubject);
+			BaseAI_training ai = (BaseAI_training)subject.GetComponent(typeof(BaseAI_training));
+			Vector3 basePos = startPos;
+			ai.setStartPos(new Vector3(i * courseOffset + basePos.x, basePos.y, basePos.z));
+			ai.doTraining = settings.doTraining;
 			if (!settings.doCompetitiveRun)
 			{
-				GameObject gameObject = (GameObject)Instantiate(refs.courses[courseIndex].target);
-				gameObject.active = true;
-				gameObject.renderer.enabled = true;
-				outer = gameObject.transform.position;
-				gameObject.transform.position = new Vector3((float)i * courseOffset + outer.x, outer.y, outer.z);
-				((BaseAI)baseAI_training).setTarget(gameObject);
+				GameObject target = (GameObject)Instantiate(refs.courses[courseIndex].target);
+				target.active = true;
+				target.renderer.enabled = true;
+				basePos = target.transform.position;
+				target.transform.position = new Vector3(i * courseOffset + basePos.x, basePos.y, basePos.z);
+				ai.setTarget(target);
 			}
-			MakeRandomBrain(baseAI_training);
-			array[i] = obj;
+			MakeRandomBrain(ai);
+			population[i] = subject;
 		}
-		generation.subjects = (GameObject[])array.ToBuiltin(typeof(GameObject));
+		generation.subjects = (GameObject[])population.ToBuiltin(typeof(GameObject));
 	}
 
 	public virtual Array CreateNextPopulation(Array oldPopulation)
 	{
 		Debug.Log("Creating new population.");
-		Array array = new Array();
-		int index = UnityEngine.Random.Range(0, settings.numOrganisms);
+		Array population = new Array();
+		int randomIndex = UnityEngine.Random.Range(0, settings.numOrganisms);
 		for (int i = 0; i < settings.numOrganisms; i++)
 		{
-			GameObject gameObject = (GameObject)Instantiate(refs.testSubject);
-			gameObject.active = true;
-			gameObject.renderer.enabled = true;
-			BaseAI_training baseAI_training = (BaseAI_training)gameObject.GetComponent(typeof(BaseAI_training));
-			Vector3 outer = startPos;
-			baseAI_training.setStartPos(new Vector3((float)i * courseOffset + outer.x, outer.y, outer.z));
-			baseAI_training.doTraining = settings.doTraining;
-			if (i == index)
+			GameObject subject = (GameObject)Instantiate(refs.testSubject);
+			subject.active = true;
+			subject.renderer.enabled = true;
+			BaseAI_training ai = (BaseAI_training)subject.GetComponent(typeof(BaseAI_training));
+			Vector3 basePos = startPos;
+			ai.setStartPos(new Vector3(i * courseOffset + basePos.x, basePos.y, basePos.z));
+			ai.doTraining = settings.doTraining;
+			if (i == randomIndex)
 			{
 				Debug.Log("hunter " + i + " is random.");
-				MakeRandomBrain(baseAI_training);
+				MakeRandomBrain(ai);
 			}
 			else
 			{
-				((BaseAI)baseAI_training).brain = Brain.Crossover(TrainingClass, RandomParent(oldPopulation), RandomParent(oldPopulation), baseAI_training);
+				ai.brain = Brain.Crossover(TrainingClass, RandomParent(oldPopulation), RandomParent(oldPopulation), ai);
 			}
 			if (settings.doHybridTraining)
 			{
-				baseAI_training.trainingSets = Brain.generateTrainingSetsFromNet(TrainingClass, RandomParent(oldPopulation).brain);
+				ai.trainingSets = Brain.generateTrainingSetsFromNet(TrainingClass, RandomParent(oldPopulation).brain);
 			}
 			if (!settings.doCompetitiveRun)
 			{
-				GameObject obj = (GameObject)Instantiate(refs.courses[courseIndex].target);
-				obj.active = true;
-				obj.renderer.enabled = true;
-				outer = obj.transform.position;
-				obj.transform.position = new Vector3((float)i * courseOffset + outer.x, outer.y, outer.z);
-				((BaseAI)baseAI_training).setTarget(obj);
+				GameObject target = (GameObject)Instantiate(refs.courses[courseIndex].target);
+				target.active = true;
+				target.renderer.enabled = true;
+				basePos = target.transform.position;
+				target.transform.position = new Vector3(i * courseOffset + basePos.x, basePos.y, basePos.z);
+				ai.setTarget(target);
 			}
-			array[i] = gameObject;
+			population[i] = subject;
 		}
-		return array;
+		return population;
 	}
 
 	public virtual void ResetCourse()
@@ -210,51 +207,47 @@ public class PopulationController : MonoBehaviour
 		InitializeCourse(courseIndex);
 		for (int i = 0; i < settings.numOrganisms; i++)
 		{
-			GameObject gameObject = (GameObject)currentGeneration.subjects[i];
-			BaseAI_training baseAI_training = (BaseAI_training)gameObject.GetComponent(typeof(BaseAI_training));
-			Vector3 outer = startPos;
-			baseAI_training.setStartPos(new Vector3((float)i * courseOffset + outer.x, outer.y, outer.z));
+			GameObject subject = currentGeneration.subjects[i];
+			BaseAI_training ai = (BaseAI_training)subject.GetComponent(typeof(BaseAI_training));
+			Vector3 basePos = startPos;
+			ai.setStartPos(new Vector3(i * courseOffset + basePos.x, basePos.y, basePos.z));
 			if (!settings.doCompetitiveRun)
 			{
-				GameObject gameObject2 = baseAI_training.target;
-				outer = refs.courses[courseIndex].target.transform.position;
-				gameObject2.transform.position = new Vector3((float)i * courseOffset + outer.x, outer.y, outer.z);
+				GameObject target = ai.target;
+				basePos = refs.courses[courseIndex].target.transform.position;
+				target.transform.position = new Vector3(i * courseOffset + basePos.x, basePos.y, basePos.z);
 			}
 		}
 	}
 
 	public virtual BaseAI_training RandomParent(Array population)
 	{
-		float num = UnityEngine.Random.Range(0f, 1f);
-		BaseAI_training result = null;
+		float roll = UnityEngine.Random.Range(0f, 1f);
 		foreach (GameObject item in population)
 		{
-			GameObject gameObject = item;
-			BaseAI_training baseAI_training = (BaseAI_training)gameObject.GetComponent(typeof(BaseAI_training));
-			if (num <= baseAI_training.probability)
+			BaseAI_training ai = (BaseAI_training)item.GetComponent(typeof(BaseAI_training));
+			if (roll <= ai.probability)
 			{
-				result = baseAI_training;
-				return result;
+				return ai;
 			}
 		}
-		Debug.LogError("Did not find parent. r = " + num);
+		Debug.LogError("Did not find parent. r = " + roll);
 		return null;
 	}
 
 	public virtual void TrainPopulation(Generation generation)
 	{
 		trainingTime += Time.deltaTime;
-		BaseAI_training baseAI_training = (BaseAI_training)generation.subjects[generation.nTrained].GetComponent(typeof(BaseAI_training));
-		float num = baseAI_training.train();
-		Color color = new Color(1f, num / 1000f, 0f);
+		BaseAI_training ai = (BaseAI_training)generation.subjects[generation.nTrained].GetComponent(typeof(BaseAI_training));
+		float iterations = ai.train();
+		Color color = new Color(1f, iterations / 1000f, 0f);
 		GameObject node = (GameObject)generation.progress[generation.nTrained];
 		node.renderer.material.color = color;
-		if (num <= 1000f)
+		if (iterations <= 1000f)
 		{
 			return;
 		}
-		GameObject doneNode = (GameObject)generation.progress[generation.nTrained];
-		doneNode.renderer.material.color = Color.green;
+		node.renderer.material.color = Color.green;
 		generation.nTrained++;
 		trainingTime = 0f;
 		if (generation.nTrained < generation.subjects.Length)
@@ -270,70 +263,68 @@ public class PopulationController : MonoBehaviour
 
 	public virtual bool GetNextCourse()
 	{
-		bool result = false;
-		int num = 0;
-		bool flag = false;
-		while (!flag)
+		bool wrapped = false;
+		int checkedCount = 0;
+		bool found = false;
+		while (!found)
 		{
 			courseIndex++;
-			num++;
+			checkedCount++;
 			if (courseIndex == refs.courses.Length)
 			{
-				result = true;
+				wrapped = true;
 				courseIndex = 0;
 			}
 			if (refs.courses[courseIndex].enabled)
 			{
-				flag = true;
+				found = true;
 			}
-			if (num > refs.courses.Length)
+			if (checkedCount > refs.courses.Length)
 			{
 				Debug.LogError("cannot disable ALL courses.");
 				break;
 			}
 		}
-		return result;
+		return wrapped;
 	}
 
 	public virtual void EndCurrentRun()
 	{
 		Debug.Log("-- round " + generations.length + " done --");
 		StopRun();
-		GameObject gameObject;
 		foreach (GameObject item in currentGeneration.progress)
 		{
-			gameObject = item;
-			UnityEngine.Object.Destroy(gameObject);
+			UnityEngine.Object.Destroy(item);
 		}
 		currentGeneration.progress = new Array();
-		Array array = CalculateFitness(currentGeneration, true);
+		Array ranked = CalculateFitness(currentGeneration, true);
 		currentGeneration.finished = true;
-		Generation generation = currentGeneration;
+		Generation finishedGeneration = currentGeneration;
 		currentGeneration = newGeneration();
-		currentGeneration.subjects = (GameObject[])CreateNextPopulation(array).ToBuiltin(typeof(GameObject));
+		currentGeneration.subjects = (GameObject[])CreateNextPopulation(ranked).ToBuiltin(typeof(GameObject));
 		CreateProgressNode(currentGeneration, 0);
 		if (settings.doHybridTraining)
 		{
 			TrainPopulation(currentGeneration);
 		}
-		Array array2 = new Array();
-		for (int i = 0; i < generation.subjects.Length; i++)
+		Array brains = new Array();
+		for (int i = 0; i < finishedGeneration.subjects.Length; i++)
 		{
-			GameObject obj = generation.subjects[i];
-			BaseAI_training ai = (BaseAI_training)obj.GetComponent(typeof(BaseAI_training));
-			array2[i] = ai.brain;
+			GameObject subject = finishedGeneration.subjects[i];
+			BaseAI_training ai = (BaseAI_training)subject.GetComponent(typeof(BaseAI_training));
+			brains[i] = ai.brain;
 			UnityEngine.Object.Destroy(ai.target);
-			UnityEngine.Object.Destroy(obj);
+			UnityEngine.Object.Destroy(subject);
 		}
-		generation.brainJars = (NeuralNetwork[])array2.ToBuiltin(typeof(NeuralNetwork));
+		finishedGeneration.brainJars = (NeuralNetwork[])brains.ToBuiltin(typeof(NeuralNetwork));
 	}
 
 	public virtual void StartRun()
 	{
 		GameObject[] subjects = currentGeneration.subjects;
-		for (int num = 0; num < subjects.Length; num++)
+		for (int i = 0; i < subjects.Length; i++)
 		{
-			((BaseAI_training)subjects[num].GetComponent(typeof(BaseAI_training))).ready = true;
+			((BaseAI_training)subjects[i].GetComponent(typeof(BaseAI_training))).ready = true;
 		}
 	}
 
@@ -342,9 +333,9 @@ public class PopulationController : MonoBehaviour
 		if (currentGeneration != null)
 		{
 			GameObject[] subjects = currentGeneration.subjects;
-			for (int num = 0; num < subjects.Length; num++)
+			for (int i = 0; i < subjects.Length; i++)
 			{
-				((BaseAI_training)subjects[num].GetComponent(typeof(BaseAI_training))).ready = false;
+				((BaseAI_training)subjects[i].GetComponent(typeof(BaseAI_training))).ready = false;
 			}
 		}
 	}
@@ -356,15 +347,14 @@ public class PopulationController : MonoBehaviour
 		{
 			foreach (GameObject item in currentGeneration.progress)
 			{
-				GameObject gameObject = item;
-				UnityEngine.Object.Destroy(gameObject);
+				UnityEngine.Object.Destroy(item);
 			}
 			for (int i = 0; i < currentGeneration.subjects.Length; i++)
 			{
-				GameObject obj = currentGeneration.subjects[i];
-				BaseAI_training baseAI_training = (BaseAI_training)obj.GetComponent(typeof(BaseAI_training));
-				UnityEngine.Object.Destroy(baseAI_training.target);
-				UnityEngine.Object.Destroy(obj);
+				GameObject subject = currentGeneration.subjects[i];
+				BaseAI_training ai = (BaseAI_training)subject.GetComponent(typeof(BaseAI_training));
+				UnityEngine.Object.Destroy(ai.target);
+				UnityEngine.Object.Destroy(subject);
 			}
 		}
 		if (cameras != null)
@@ -388,52 +378,51 @@ public class PopulationController : MonoBehaviour
 
 	public virtual Array CalculateFitness(Generation generation, bool doSort)
 	{
-		object obj = generation.subjects.Clone();
-		if (!(obj is Array))
+		object copy = generation.subjects.Clone();
+		if (!(copy is Array))
 		{
-			obj = RuntimeServices.Coerce(obj, typeof(Array));
+			copy = RuntimeServices.Coerce(copy, typeof(Array));
 		}
-		Array array = (Array)obj;
-		float num = 0f;
-		BaseAI_training baseAI_training = null;
-		for (int i = 0; i < array.length; i++)
+		Array population = (Array)copy;
+		float totalFitness = 0f;
+		BaseAI_training ai = null;
+		for (int i = 0; i < population.length; i++)
 		{
-			object obj2 = array[i];
-			if (!(obj2 is GameObject))
+			object element = population[i];
+			if (!(element is GameObject))
 			{
-				obj2 = RuntimeServices.Coerce(obj2, typeof(GameObject));
+				element = RuntimeServices.Coerce(element, typeof(GameObject));
 			}
-			GameObject gameObject = (GameObject)obj2;
-			baseAI_training = (BaseAI_training)gameObject.GetComponent(typeof(BaseAI_training));
-			baseAI_training.calculateFitness();
-			if (doSort && baseAI_training.fitness < 0f)
+			GameObject subject = (GameObject)element;
+			ai = (BaseAI_training)subject.GetComponent(typeof(BaseAI_training));
+			ai.calculateFitness();
+			if (doSort && ai.fitness < 0f)
 			{
-				baseAI_training.fitness = 0f;
+				ai.fitness = 0f;
 			}
-			if (baseAI_training.fitness > generation.maxFitness)
+			if (ai.fitness > generation.maxFitness)
 			{
-				generation.maxFitness = baseAI_training.fitness;
+				generation.maxFitness = ai.fitness;
 			}
-			num += baseAI_training.fitness;
+			totalFitness += ai.fitness;
 		}
-		generation.avgFitness = num / (float)array.length;
+		generation.avgFitness = totalFitness / population.length;
 		if (doSort)
 		{
-			GameObject[] sorted = (GameObject[])array.ToBuiltin(typeof(GameObject));
-			System.Array.Sort(sorted, (GameObject a, GameObject b) => System.Math.Sign(cf(a, b))); // by sign: fitness differences are mostly under 1
+			GameObject[] sorted = (GameObject[])population.ToBuiltin(typeof(GameObject));
+			System.Array.Sort(sorted, (GameObject a, GameObject b) => System.Math.Sign(FitnessDifference(a, b))); // by sign: fitness differences are mostly under 1
 			for (int k = 0; k < sorted.Length; k++)
 			{
-				array[k] = sorted[k];
+				population[k] = sorted[k];
 			}
-			float num2 = 0f;
-			foreach (GameObject item in array)
+			float cumulativeProbability = 0f;
+			foreach (GameObject subject in population)
 			{
-				GameObject gameObject = item;
-				baseAI_training = (BaseAI_training)gameObject.GetComponent(typeof(BaseAI_training));
-				baseAI_training.probability = num2 + (num > 0f ? baseAI_training.fitness / num : 1f / (float)array.length); // with no fitness at all, each is as likely
-				num2 = baseAI_training.probability;
+				ai = (BaseAI_training)subject.GetComponent(typeof(BaseAI_training));
+				ai.probability = cumulativeProbability + (totalFitness > 0f ? ai.fitness / totalFitness : 1f / population.length); // with no fitness at all, each is as likely
+				cumulativeProbability = ai.probability;
 			}
-			return array;
+			return population;
 		}
 		return null;
 	}
@@ -463,11 +452,11 @@ public class PopulationController : MonoBehaviour
 	public virtual string CurrentAIString()
 	{
 		GameObject current = currentGeneration.subjects[camIndex];
-		BaseAI_training baseAI_training = (BaseAI_training)current.GetComponent(typeof(BaseAI_training));
-		return Brain.hashToString(((BaseAI)baseAI_training).brain.toHash());
+		BaseAI_training ai = (BaseAI_training)current.GetComponent(typeof(BaseAI_training));
+		return Brain.hashToString(ai.brain.toHash());
 	}
 
-	internal float cf(GameObject a, GameObject b)
+	internal float FitnessDifference(GameObject a, GameObject b)
 	{
 		return ((BaseAI_training)a.GetComponent(typeof(BaseAI_training))).fitness - ((BaseAI_training)b.GetComponent(typeof(BaseAI_training))).fitness;
 	}
