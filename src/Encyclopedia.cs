@@ -39,8 +39,7 @@ public class Encyclopedia{
 			if(!o.d.Contains("sprites") && c.d.Contains("sprites")) o.AddProperty("sprites",c.d["sprites"] as string);
 			if(c.d.Contains("definition")) 
 			{
-				object caca=c.d["definition"];
-				o=Lookup( caca  as string,o);
+				o=Lookup(c.d["definition"] as string,o);
 			}
 			if(c.d.Contains("components")) o.AddProperty("components",c.d["components"] as string);
 			if(c.d.Contains("likes")) o.AddProperty("likes",c.d["likes"] as string);
@@ -102,7 +101,7 @@ public class Encyclopedia{
 					string[] parts=line.Split("="[0]);
 					if(parts.Length==2)
 					{
-						((Hashtable)current)[parts[0]]=parts[1];
+						current[parts[0]]=parts[1];
 					}
 				}
 			}

@@ -47,9 +47,8 @@ public class Geometry
 		 return AngleDir(fwd,targetDir,upDir)!=-1?angle:360-angle;
 	}
 	public static Vector2 PolarOffset (Vector2 origin, float distance, float angle){
-		float deg2rad = Mathf.PI/180;
-    	float x = origin.x + distance * Mathf.Cos(angle*deg2rad);
-        float y = origin.y + distance * Mathf.Sin (angle*deg2rad);
+    	float x = origin.x + distance * Mathf.Cos(angle*Mathf.Deg2Rad);
+        float y = origin.y + distance * Mathf.Sin (angle*Mathf.Deg2Rad);
         return new Vector2(x,y);
 	}
 	//gets the angle of the vector from a to b on the XZ plane
@@ -60,21 +59,20 @@ public class Geometry
         return rads;
 	}
 	 public static Vector3 PolarOffsetXZ (Vector3 origin, float distance, float angle){
-		float deg2rad = Mathf.PI / 180.0f;
 		float x;
 		float z;
 		if(angle<=90){
-    		x  = distance * Mathf.Cos(angle*deg2rad);
-        	z  = distance * Mathf.Sin (angle*deg2rad);
+    		x  = distance * Mathf.Cos(angle*Mathf.Deg2Rad);
+        	z  = distance * Mathf.Sin (angle*Mathf.Deg2Rad);
 	    }else if(angle<=180){
-    		x  = distance * Mathf.Cos(angle*deg2rad);
-        	z  = distance * Mathf.Sin(angle*deg2rad);
+    		x  = distance * Mathf.Cos(angle*Mathf.Deg2Rad);
+        	z  = distance * Mathf.Sin(angle*Mathf.Deg2Rad);
 	    }else if(angle<=270){
-    		 x  = distance * Mathf.Cos(angle*deg2rad);
-        	z  = distance * Mathf.Sin(angle*deg2rad);
+    		 x  = distance * Mathf.Cos(angle*Mathf.Deg2Rad);
+        	z  = distance * Mathf.Sin(angle*Mathf.Deg2Rad);
 	    } else{
-    		x  = distance * Mathf.Cos(angle*deg2rad);
-        	z  = distance * Mathf.Sin(angle*deg2rad);
+    		x  = distance * Mathf.Cos(angle*Mathf.Deg2Rad);
+        	z  = distance * Mathf.Sin(angle*Mathf.Deg2Rad);
 	    }
         return new Vector3(origin.x+x,0,origin.z+z);
 	}

@@ -42,9 +42,6 @@ public class HunterAI : BaseAI
 		// Top-level description handed to the network; after the Add below it holds exactly one
 		// entry.
 		Hash hash = new Hash();
-		// A second reference to the same table, not a copy. Adding to hash2 below fills the very
-		// object that is later passed under the "hash" key.
-		Hash hash2 = hash;
 		// Name of the only top-level entry. Its value is the array below, whose index gives layer
 		// order: inputs at 0, the two eight-node layers at 1 and 2, and outputs at 3.
 		string key = "layers";
@@ -54,7 +51,7 @@ public class HunterAI : BaseAI
 		// across layers. For example, renaming the input "grounded" means changing its key in all
 		// eight weight tables of layer 1, and the hidden names "0" to "7" reappear as keys in
 		// layers 2 and 3.
-		Hash[] value = new Hash[4]
+		Hash[] layers = new Hash[4]
 		{
 			new Hash
 			{
@@ -709,7 +706,7 @@ public class HunterAI : BaseAI
 		// new. Hash is a Hashtable, so it does not keep the order in which entries were written.
 		// No meaning may rest on which node is listed first in any layer, such as sensordir2
 		// coming before sensordir1 among the outputs.
-		hash2.Add(key, value);
+		hash.Add(key, layers);
 		// Stores the network built from this description in brain, with backPropogation set to
 		// true. The "hash" entry refers to the same table filled above, not a copy. The
 		// description holds 8×10 + 8×8 + 7×8 = 200 weights and 8 + 8 + 7 = 23 biases, 223 numbers

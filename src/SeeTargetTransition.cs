@@ -15,19 +15,19 @@ public class SeeTargetTransition : StateTransition
 	
 	public override System.Type ShouldTransition( GameObject obj )
 	{
-		Vector3 someFuckingPoint = obj.transform.position;
+		Vector3 origin = obj.transform.position;
 		
 		// can we see our target?
 		if(target)
 		{
-			Vector3 b = target.transform.position;
+			Vector3 targetPos = target.transform.position;
 			RaycastHit hit = new RaycastHit();
 			// The ray is capped at the target's distance, so it succeeds only if the first
 			// collider hit belongs to the target object itself; any nearer collider blocks the
 			// view.
-			bool foundSomething = Physics.Raycast( someFuckingPoint, b - someFuckingPoint, out hit, Vector3.Distance( someFuckingPoint, b ) );
+			bool foundSomething = Physics.Raycast( origin, targetPos - origin, out hit, Vector3.Distance( origin, targetPos ) );
 			
-			Debug.DrawRay( someFuckingPoint, b - someFuckingPoint, Color.yellow );
+			Debug.DrawRay( origin, targetPos - origin, Color.yellow );
 			if(foundSomething)
 			{
 				if(hit.collider.gameObject == target)
@@ -40,7 +40,7 @@ public class SeeTargetTransition : StateTransition
 		{
 			// With no target object, any collider within 5 units that has Grass in its own
 			// hierarchy counts as a sighting.
-			Collider[] hitColliders = Physics.OverlapSphere( someFuckingPoint, 5 );
+			Collider[] hitColliders = Physics.OverlapSphere( origin, 5 );
 			Grass grass;
 			foreach(Collider col in hitColliders)
 			{

@@ -1,5 +1,5 @@
 /*
- * When a collider tagged transient leaves this trigger volume, its object is handed to npcManager
+ * When a collider tagged transient leaves this trigger volume, its object is handed to the town
  * to be culled.
  */
 using System;
@@ -10,13 +10,13 @@ using UnityScript.Lang;
 [Serializable]
 public class SimulationSpace : MonoBehaviour
 {
-	public TownScript npcManager;
+	public TownScript town;
 	
 	public virtual void OnTriggerExit (Collider other)
 	{
 		if (other.gameObject.tag == "transient")
 		{
-			npcManager.cullNPC (other.gameObject);
+			town.cullNPC (other.gameObject);
 		}
 	}
 }

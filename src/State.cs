@@ -17,13 +17,11 @@ public class State
 	
 	public virtual System.Type TransitionCheck( GameObject obj )
 	{
-		StateTransition transition;
 		System.Type nextState;
 		// Transitions are checked in list order and the first non-null result wins, so earlier
 		// entries take priority.
-		foreach( StateTransition t in transitions )
+		foreach( StateTransition transition in transitions )
 		{
-			transition = (StateTransition)t;
 			nextState = transition.ShouldTransition( obj );
 			if(nextState != null)
 			{

@@ -43,7 +43,7 @@ public class TownScript : RoomScript
 		simulationSpace.isTrigger = true;
 		simulationSpace.radius = 40.0f;
 		SimulationSpace sss = (SimulationSpace)ss.AddComponent(typeof(SimulationSpace));
-		sss.npcManager = this;
+		sss.town = this;
 
 		StartCoroutine_Auto(Tick());
 	}
@@ -69,27 +69,27 @@ public class TownScript : RoomScript
 			yield return new WaitForSeconds((UnityEngine.Random.value * 3f) - 1f);
 
 			// Integer Range gives 0, 1 or 2, so each wake-up spawns with a one-in-three chance.
-			float coinFlip = UnityEngine.Random.Range(0,3);
-			if (coinFlip == 0){
+			float roll = UnityEngine.Random.Range(0,3);
+			if (roll == 0){
 				if (GameObject.FindGameObjectsWithTag("transient").Length < maxNPCs) {
 					GameObject npc = NPCManager.RandomNPC();
 
-					GameObject targetDoor = findTarget();
-					((NPCWalkerController)npc.GetComponent(typeof(NPCWalkerController))).startDoor = targetDoor;
+					GameObject startDoor = findTarget();
+					((NPCWalkerController)npc.GetComponent(typeof(NPCWalkerController))).startDoor = startDoor;
 
 					// place them at a door
-					Vector3 targetCenter = Geometry.findCenter(targetDoor);
+					Vector3 startCenter = Geometry.findCenter(startDoor);
 					// The destination picked below is drawn again until its centre differs from
 					// this start, so the town needs two passages with distinct centres.
-					npc.transform.position = targetCenter;
+					npc.transform.position = startCenter;
 
 					// find a path
-					Vector3 sourceCenter = targetCenter;
-					while (sourceCenter == targetCenter) sourceCenter = Geometry.findCenter(findTarget());
+					Vector3 destination = startCenter;
+					while (destination == startCenter) destination = Geometry.findCenter(findTarget());
 					
 					NavMeshAgent agent =(NavMeshAgent)npc.AddComponent("NavMeshAgent");
-					agent.SetDestination(sourceCenter);
-					((NPCWalkerController)npc.GetComponent(typeof(NPCWalkerController))).realGoal = sourceCenter;
+					agent.SetDestination(destination);
+					((NPCWalkerController)npc.GetComponent(typeof(NPCWalkerController))).realGoal = destination;
 					yield return null;
 				}
 			}
