@@ -54,7 +54,7 @@ public static System.Collections.Hashtable randomLayer (object brainClass, Unity
 	}
 	
 	//fill wrapper hash
-	System.Collections.Hashtable retVal = (System.Collections.Hashtable) new Boo.Lang.Hash {
+	System.Collections.Hashtable retVal = new Boo.Lang.Hash {
 			{"nodes", layer}
 		};
 	
@@ -75,7 +75,7 @@ public static System.Collections.Hashtable randomNode (System.Collections.Hashta
 	return node;
 }
 public static float randomWeight () {
-	return UnityEngine.Random.Range((float)-1, (float)1);
+	return UnityEngine.Random.Range(-1f, 1f);
 }
 public static int randomInt () {
 	return UnityEngine.Random.Range(0, 2) * 2 - 1;
@@ -101,17 +101,17 @@ public static System.Collections.Hashtable copyHash(System.Collections.Hashtable
 	UnityScript.Lang.Array layersCopy = new UnityScript.Lang.Array();
 	copy["layers"] = layersCopy;
 	for (int i=0; (i) < Boo.Lang.Runtime.RuntimeServices.UnboxInt32(UnityScript.Lang.UnityRuntimeServices.GetProperty(hash["layers"], "length")); i++) {
-		object layerCopy = Boo.Lang.Runtime.RuntimeServices.GetSlice(hash["layers"], string.Empty, new object[]{i});
-		System.Collections.Hashtable wrapCopy = (System.Collections.Hashtable)new Boo.Lang.Hash {
+		object sourceLayer = Boo.Lang.Runtime.RuntimeServices.GetSlice(hash["layers"], string.Empty, new object[]{i});
+		System.Collections.Hashtable wrapCopy = new Boo.Lang.Hash {
 				{"nodes", new Boo.Lang.Hash()}
 			};
 		layersCopy[i] = wrapCopy;
-		System.Collections.Hashtable layer = (System.Collections.Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(Boo.Lang.Runtime.RuntimeServices.GetSlice(layerCopy, string.Empty, new object[]{"nodes"}), typeof(System.Collections.Hashtable));
+		System.Collections.Hashtable layer = (System.Collections.Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(Boo.Lang.Runtime.RuntimeServices.GetSlice(sourceLayer, string.Empty, new object[]{"nodes"}), typeof(System.Collections.Hashtable));
 		
 		System.Collections.Hashtable nodeCopy, node;
 		foreach (object id in layer.Keys ) {
 			node = (System.Collections.Hashtable)layer[id];
-			nodeCopy = (System.Collections.Hashtable)new Boo.Lang.Hash
+			nodeCopy = new Boo.Lang.Hash
 				{
 					{"weights", new Boo.Lang.Hash()}
 				};
@@ -175,7 +175,7 @@ public static System.Collections.Hashtable mutate (object brainClass, System.Col
 	UnityScript.Lang.Array names = null;
 	string name = null;
 	
-	if (UnityEngine.Random.Range((float)0, (float)1) < 0.5f) {
+	if (UnityEngine.Random.Range(0f, 1f) < 0.5f) {
 		names = (UnityScript.Lang.Array)Boo.Lang.Runtime.RuntimeServices.Coerce(UnityScript.Lang.UnityRuntimeServices.Invoke(brainClass, "inputs", new object[]{}, typeof(UnityEngine.MonoBehaviour)), typeof(UnityScript.Lang.Array));
 		name = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(names[UnityEngine.Random.Range(0, names.Count)], typeof(string));
 		
@@ -194,14 +194,14 @@ public static void printTrainingSet (System.Collections.Hashtable hash) {
 	System.Collections.Hashtable input = (System.Collections.Hashtable)hash["input"];
 	System.Collections.Hashtable output = (System.Collections.Hashtable)hash["output"];
 	
-	UnityEngine.Debug.Log("hasTarget:" + ((System.Collections.Hashtable)input)["hasTarget"] 
-		+ ", dirToTarget:" + ((System.Collections.Hashtable)input)["dirToTarget"] 
-		+ ", distToTarget:" + ((System.Collections.Hashtable)input)["distToTarget"] 
-		+ ", grounded:" + ((System.Collections.Hashtable)input)["grounded"]
-		+ "\nleft:" + ((System.Collections.Hashtable)output)["left"] 
-		+ ", right:" + ((System.Collections.Hashtable)output)["right"] 
-		+ ", run:" + ((System.Collections.Hashtable)output)["run"] 
-		+ ", jump:" + ((System.Collections.Hashtable)output)["jump"]);
+	UnityEngine.Debug.Log("hasTarget:" + input["hasTarget"] 
+		+ ", dirToTarget:" + input["dirToTarget"] 
+		+ ", distToTarget:" + input["distToTarget"] 
+		+ ", grounded:" + input["grounded"]
+		+ "\nleft:" + output["left"] 
+		+ ", right:" + output["right"] 
+		+ ", run:" + output["run"] 
+		+ ", jump:" + output["jump"]);
 }
 
 //generate a new offspring given 2 parents
@@ -229,11 +229,11 @@ public static NeuralNetwork Crossover (object brainClass, object parent1, object
 		}).slice(0, (total - split)));
 		
 		//randomly mutate 1 of the training sets 20% of the time
-		if (UnityEngine.Random.Range((float)0, (float)1) < 0.2f) {
+		if (UnityEngine.Random.Range(0f, 1f) < 0.2f) {
 			UnityEngine.Debug.Log("mutation!");
 			idx = UnityEngine.Random.Range(0, trainingSetsChild.length);
 			//33% new set, 67% edited set
-			if (UnityEngine.Random.Range((float)0, (float)1) < 0.33f)
+			if (UnityEngine.Random.Range(0f, 1f) < 0.33f)
 				trainingSetsChild[idx] = Boo.Lang.Runtime.RuntimeServices.Invoke(brainClass, "randomTrainingSet", new object[0]);
 			else
 				trainingSetsChild[idx] = mutate(brainClass, (System.Collections.Hashtable)Boo.Lang.Runtime.RuntimeServices.Coerce(trainingSetsChild[idx], typeof(System.Collections.Hashtable)));
@@ -247,7 +247,7 @@ public static NeuralNetwork Crossover (object brainClass, object parent1, object
 		if (!Boo.Lang.Runtime.RuntimeServices.ToBool(parent1) || !Boo.Lang.Runtime.RuntimeServices.ToBool(parent2)) {
 			UnityEngine.Debug.Log("ERROR! Missing 1 or more parent!");
 			child = new NeuralNetwork(new Boo.Lang.Hash {
-				{"hash", randomBrainHash(brainClass, (int)2, 8)}
+				{"hash", randomBrainHash(brainClass, 2, 8)}
 			});
 			return child;
 		}
@@ -280,18 +280,18 @@ public static NeuralNetwork Crossover (object brainClass, object parent1, object
 		}
 		
 		//mutate 20% of the time
-		if (UnityEngine.Random.Range((float)0, (float)1) < 0.2f) {
+		if (UnityEngine.Random.Range(0f, 1f) < 0.2f) {
 			UnityEngine.Debug.Log("mutation!");
 			//randomly change random weight of random node of random layer
 			//random layer
-			idx = UnityEngine.Random.Range(0, (int)layersChild.length);
+			idx = UnityEngine.Random.Range(0, layersChild.length);
 			nodesChild = (System.Collections.Hashtable)((System.Collections.Hashtable)layersChild[idx])["nodes"];
 			
 				//random node
 				System.Collections.Hashtable node = (System.Collections.Hashtable)nodesChild[randomKey(nodesChild)];
 				
 				//tweak weights 33% of the time
-				if (UnityEngine.Random.Range((float)0, (float)1) < 0.33f) {
+				if (UnityEngine.Random.Range(0f, 1f) < 0.33f) {
 					foreach (object key in nodesChild.Keys) {
 						System.Collections.Hashtable weights = (System.Collections.Hashtable)((System.Collections.Hashtable)nodesChild[key])["weights"];
 						if (Boo.Lang.Runtime.RuntimeServices.ToBool(weights))

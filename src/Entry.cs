@@ -84,32 +84,32 @@ public class Entry{
 		{
 			
 			Debug.Log("setting sprite to "+d["sprite"],created);
-			var starter=created.GetComponentInChildren(typeof(exSprite)) as exSprite;
+			var sprite=created.GetComponentInChildren(typeof(exSprite)) as exSprite;
 			var atlases=(GameObject.Find("Atlases").GetComponent(typeof(Atlases)) as Atlases);
 		
 			string s=d["sprite"] as string; //a range is picked once, for every atlas
-			//finding maximus atlasus
-			foreach(exAtlas maximus in atlases.atlases)
+			//finding atlas atlasus
+			foreach(exAtlas atlas in atlases.atlases)
 			{	
 				if(s.Contains("["))
 				{
 					//if sprite is randomized
 					int start=(s.IndexOf("[") +1);
-					string string2=s.Substring(start,s.IndexOf("]")-start);
+					string range=s.Substring(start,s.IndexOf("]")-start);
 					
-					int num=string2.IndexOf("..");
-					int one=int.Parse(string2.Substring(0,num));
-					int two=int.Parse(string2.Substring(num+2));
+					int dots=range.IndexOf("..");
+					int min=int.Parse(range.Substring(0,dots));
+					int max=int.Parse(range.Substring(dots+2));
 					
-					s=s.Substring(0,start-1) + UnityEngine.Random.Range(one,two+1);
+					s=s.Substring(0,start-1) + UnityEngine.Random.Range(min,max+1);
 					Debug.Log("sprite name is: '"+s+"'");
 					
 				}
-				int index=maximus.GetIndexByName(s);
+				int index=atlas.GetIndexByName(s);
 				if(index>=0)
 				{
-					Debug.Log("found sprite in "+maximus+" : "+ index);
-					starter.SetSprite(maximus,index,false);
+					Debug.Log("found sprite in "+atlas+" : "+ index);
+					sprite.SetSprite(atlas,index,false);
 					break;
 				}
 			}
@@ -127,7 +127,7 @@ public class Entry{
 	//actually places object
 	public virtual void PlaceObject(GameObject obj)
 	{
-		var genny=GameObject.FindWithTag("room") as GameObject;
-		((genny.GetComponent(typeof(RoomScript))) as RoomScript).PlaceObject(obj);
+		var room=GameObject.FindWithTag("room");
+		((room.GetComponent(typeof(RoomScript))) as RoomScript).PlaceObject(obj);
 	}
 }

@@ -5,9 +5,9 @@ using System;
 public class FleeingState : NavState{
 	public FleeingState()
 	{
-		var i=new NoTargetTransition(typeof(RoamingState));
-		i.target=PlayerController.player;
-		transitions.Add(i);
+		var lostPlayer=new NoTargetTransition(typeof(RoamingState));
+		lostPlayer.target=PlayerController.player;
+		transitions.Add(lostPlayer);
 	}
 	
 	public override void Enter(GameObject obj)

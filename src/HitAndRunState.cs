@@ -6,9 +6,9 @@ public class HitAndRunState : NavState{
 	//state transitions
 	public HitAndRunState()
 	{
-		var t=new HitTargetTransition(typeof(RoamingState));
-		t.target=PlayerController.player;
-		transitions.Add(t);
+		var hitPlayer=new HitTargetTransition(typeof(RoamingState));
+		hitPlayer.target=PlayerController.player;
+		transitions.Add(hitPlayer);
 		transitions.Add(new LowHealthTransition(typeof(FleeingState)));
 	}
 

@@ -6,9 +6,9 @@ public class HuntingState : NavState{
 	//state transitions
 	public HuntingState()
 	{
-		var t=new NoTargetTransition(typeof(RoamingState));
-		t.target=PlayerController.player;
-		transitions.Add(t);
+		var lostPlayer=new NoTargetTransition(typeof(RoamingState));
+		lostPlayer.target=PlayerController.player;
+		transitions.Add(lostPlayer);
 		transitions.Add( new LowHealthTransition(typeof(FleeingState)));
 	}
 	

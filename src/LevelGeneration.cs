@@ -50,14 +50,14 @@ public class LevelGeneration
 			roomsByEntrance[entrance] = new Array();
 		}
 
-		foreach (object szString in Room.templates.Keys)
+		foreach (object templateId in Room.templates.Keys)
 		{
 			foreach (object side in entrances)
 			{
-				Hashtable roomHash = (Hashtable)Room.templates[szString];
+				Hashtable roomHash = (Hashtable)Room.templates[templateId];
 				if ((bool)roomHash[side])
 				{
-					((Array)roomsByEntrance[side]).Push(szString);
+					((Array)roomsByEntrance[side]).Push(templateId);
 				}
 			}
 		}
@@ -76,14 +76,14 @@ public class LevelGeneration
 			stairsByEntrance[entrance] = new Array();
 		}
 
-		foreach (object szString in StairsRoom.stairTemplates.Keys)
+		foreach (object templateId in StairsRoom.stairTemplates.Keys)
 		{
 			foreach (object enter in entrances)
 			{
-				Hashtable roomHash = (Hashtable)StairsRoom.stairTemplates[szString];
+				Hashtable roomHash = (Hashtable)StairsRoom.stairTemplates[templateId];
 				if ((bool)roomHash[enter])
 				{
-					((Array)stairsByEntrance[enter]).Push(szString);
+					((Array)stairsByEntrance[enter]).Push(templateId);
 				}
 			}
 		}
@@ -116,7 +116,7 @@ public class LevelGeneration
 		int length = Random.Range(4, 6);
 		Debug.Log("generating " + length + " rooms");
 		int stairsPos = Random.Range(1, length - 1);
-		int t1 = 0;
+		int index = 0;
 		if (currentStairs != null)
 		{
 			rooms[0] = currentStairs;
@@ -125,7 +125,7 @@ public class LevelGeneration
 		{
 			if (!string.IsNullOrEmpty(entrance))
 			{
-				rooms[0] = generateRoom((t1 != stairsPos) ? 1 : 2, entrance, true, false);
+				rooms[0] = generateRoom((index != stairsPos) ? 1 : 2, entrance, true, false);
 				if (entrance == "west")
 				{
 					((Room)rooms[0]).westGroundExit = new Hash {{ "town", true }};
@@ -137,17 +137,17 @@ public class LevelGeneration
 			}
 			else
 			{
-				rooms[0] = generateRoom((t1 != stairsPos) ? 1 : 2);
+				rooms[0] = generateRoom((index != stairsPos) ? 1 : 2);
 			}
 			((Room)rooms[0]).gridPos = Vector2.zero;
 			fillRoom((Room)rooms[0]);
 		}
 		Room leftManualBound = (Room)rooms[0];
 		Room rightManualBound = (Room)rooms[0];
-		t1 = 1;
-		while (t1 < length)
+		index = 1;
+		while (index < length)
 		{
-			int _size = ((t1 != stairsPos) ? 1 : 2);
+			int size = ((index != stairsPos) ? 1 : 2);
 			bool goWest;
 			if (!string.IsNullOrEmpty(entrance))
 			{
@@ -171,15 +171,15 @@ public class LevelGeneration
 				if (upper)
 				{
 					StairsRoom stairs = (StairsRoom)leftManualBound;
-					rooms[t1] = generateRoom(_size, "west", stairs.upperLevel_eastGroundOpen, stairs.upperLevel_eastHighOpen);
+					rooms[index] = generateRoom(size, "west", stairs.upperLevel_eastGroundOpen, stairs.upperLevel_eastHighOpen);
 				}
 				else
 				{
-					rooms[t1] = generateRoom(_size, "west", leftManualBound.eastGroundOpen, leftManualBound.eastHighOpen);
+					rooms[index] = generateRoom(size, "west", leftManualBound.eastGroundOpen, leftManualBound.eastHighOpen);
 				}
-				((Room)rooms[t1]).gridPos = new Vector2(leftManualBound.gridPos.x + 1, level);
-				connectRooms(leftManualBound, (Room)rooms[t1]);
-				leftManualBound = (Room)rooms[t1];
+				((Room)rooms[index]).gridPos = new Vector2(leftManualBound.gridPos.x + 1, level);
+				connectRooms(leftManualBound, (Room)rooms[index]);
+				leftManualBound = (Room)rooms[index];
 			}
 			else
 			{
@@ -187,22 +187,22 @@ public class LevelGeneration
 				if (upper)
 				{
 					StairsRoom stairs = (StairsRoom)rightManualBound;
-					rooms[t1] = generateRoom(_size, "east", stairs.upperLevel_westGroundOpen, stairs.upperLevel_westHighOpen);
+					rooms[index] = generateRoom(size, "east", stairs.upperLevel_westGroundOpen, stairs.upperLevel_westHighOpen);
 				}
 				else
 				{
-					rooms[t1] = generateRoom(_size, "east", rightManualBound.westGroundOpen, rightManualBound.westHighOpen);
+					rooms[index] = generateRoom(size, "east", rightManualBound.westGroundOpen, rightManualBound.westHighOpen);
 				}
-				((Room)rooms[t1]).gridPos = new Vector2(rightManualBound.gridPos.x - 1, level);
-				connectRooms((Room)rooms[t1], rightManualBound);
-				rightManualBound = (Room)rooms[t1];
+				((Room)rooms[index]).gridPos = new Vector2(rightManualBound.gridPos.x - 1, level);
+				connectRooms((Room)rooms[index], rightManualBound);
+				rightManualBound = (Room)rooms[index];
 			}
-			fillRoom((Room)rooms[t1]);
-			if (_size > 1)
+			fillRoom((Room)rooms[index]);
+			if (size > 1)
 			{
-				currentStairs = (StairsRoom)rooms[t1];
+				currentStairs = (StairsRoom)rooms[index];
 			}
-			++t1;
+			++index;
 		}
 		return rooms;
 	}

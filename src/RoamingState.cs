@@ -7,9 +7,9 @@ public class RoamingState : NavState{
 	{
 		if(next!=null)
 		{
-			var i=new SeeTargetTransition(next);
-			i.target=PlayerController.player;
-			transitions.Add(i);
+			var seePlayer=new SeeTargetTransition(next);
+			seePlayer.target=PlayerController.player;
+			transitions.Add(seePlayer);
 		}
 	}
 	
@@ -23,8 +23,8 @@ public class RoamingState : NavState{
 	{
 		if(agent)//pick a place to run to
 		{
-			var o=GameObject.FindWithTag("room") as GameObject;
-			var bounds=Geometry.getBounds(o);
+			var room=GameObject.FindWithTag("room");
+			var bounds=Geometry.getBounds(room);
 			agent.SetDestination(new Vector3(UnityEngine.Random.Range(bounds.min.x,bounds.max.x),UnityEngine.Random.Range(bounds.min.y,bounds.max.y),UnityEngine.Random.Range(bounds.min.z,bounds.max.z)));
 		}
 	}
