@@ -39,7 +39,7 @@ public class BaseAI_training : BaseAI{
 							"ladder",
 							"sensor0","sensor1","sensor2"};
 							
-		return (System.Array)inputs;
+		return inputs;
 	}
 	
 	public static UnityScript.Lang.Array outputs(){
@@ -49,7 +49,7 @@ public class BaseAI_training : BaseAI{
 		string[] outputs = {"left","right","up","down",
 							"run","jump",
 							"sensordir0","sensordir1","sensordir2"};
-		return (System.Array)outputs;
+		return outputs;
 
 	}
 	

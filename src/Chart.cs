@@ -78,33 +78,31 @@ public class Chart
 
     public virtual string avgFitnessRow()
     {
-        var array = this.gens;
-        var value = this.tag("th", "avg", new Hash{ {
+        var row = this.tag("th", "avg", new Hash{ {
                         "scope",
                         "row"
                     } });
-        for (int i = 0; i < array.get_length(); i++)
+        for (int i = 0; i < this.gens.get_length(); i++)
         {
-            var generation = array[i];
-            if (generation.finished) value = Boo.Lang.Runtime.RuntimeServices.op_Addition(value, this.tag("td", generation.avgFitness));
+            var generation = this.gens[i];
+            if (generation.finished) row = Boo.Lang.Runtime.RuntimeServices.op_Addition(row, this.tag("td", generation.avgFitness));
         }
-        return this.tag("tr", value);
+        return this.tag("tr", row);
     }
 
     public virtual string maxFitnessRow()
     {
-        Generation[] array = this.gens;
-        string value = this.tag("th", "max", new Hash {
+        string row = this.tag("th", "max", new Hash {
                 {
                     "scope",
                     "row"
                 }
             });
-        for (int i = 0; i < array.get_length(); i++)
+        for (int i = 0; i < this.gens.get_length(); i++)
         {
-            Generation generation = array[i];
-            if (generation.finished) value = Boo.Lang.Runtime.RuntimeServices.op_Addition(value, this.tag("td", generation.maxFitness));
+            Generation generation = this.gens[i];
+            if (generation.finished) row = Boo.Lang.Runtime.RuntimeServices.op_Addition(row, this.tag("td", generation.maxFitness));
         }
-        return this.tag("tr", value);
+        return this.tag("tr", row);
     }
 }

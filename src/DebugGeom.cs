@@ -13,10 +13,8 @@ public class DebugGeom : MonoBehaviour{
 	public float t;
 
 	public void Update(){
-		GameObject me = gameObject;
-		
 		Vector3 dest = PlayerController.player.transform.position;
-		Vector3 orig = me.transform.position;
+		Vector3 orig = transform.position;
 		float xzAngle = Geometry.Angle(orig,dest);
 		modAngle = xzAngle;
 		angle = Vector2.Angle(new Vector2(orig.x,orig.z),new Vector2(dest.x,dest.z));

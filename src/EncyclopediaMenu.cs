@@ -49,7 +49,7 @@ public class EncyclopediaMenu : MonoBehaviour
 		if (GUI.Button(buttonRect(), "okay"))
 		{
 			var entry = Encyclopedia.Lookup(entryString);
-			var obj = (GameObject) entry.CreateObject(Vector3.zero, Quaternion.identity);
+			var obj = entry.CreateObject(Vector3.zero, Quaternion.identity);
 			entry.PlaceObject(obj);
 			Time.timeScale = 1f;
 			Destroy(gameObject);

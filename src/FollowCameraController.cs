@@ -16,9 +16,8 @@ using UnityEngine;
 	[System.NonSerialized] public bool ready;
 	
 	public virtual void Awake () {
-		float targetHeight = closeZoom;
 		Vector3 z = transform.position;
-		z.y = targetHeight;
+		z.y = closeZoom;
 		transform.position = z;
 	}
 	
@@ -30,28 +29,24 @@ using UnityEngine;
 		
 		if(ready){
 			Transform pT = PlayerController.player.transform;
-			float zPos = pT.position.z;
 			Vector3 tempP = transform.position;
-			tempP.z = zPos;
+			tempP.z = pT.position.z;
 			transform.position = tempP;
 			
-			float xPos = pT.position.x;
 			tempP = transform.position;
-			tempP.x = xPos;
+			tempP.x = pT.position.x;
 			transform.position = tempP;
 			
 			//adjust zoom
 			if(Input.GetKeyDown("space")){
 				if(transform.position.y == closeZoom){
-					float targetHeight = farZoom;
 					Vector3 z = transform.position;
-					z.y = targetHeight;
+					z.y = farZoom;
 					transform.position = z;
 				}
 				else{
-					float targetHeight = closeZoom;
 					Vector3 z = transform.position;
-					z.y = targetHeight;
+					z.y = closeZoom;
 					transform.position = z;
 				}
 			}

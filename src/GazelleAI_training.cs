@@ -32,8 +32,8 @@ public class GazelleAI_training : BaseAI_training
 
     public override void OnCollisionEnter(Collision hit)
     {
-        var target = (HunterAI_training)hit.gameObject.GetComponent(typeof(HunterAI_training));
-        if ((UnityEngine.Object)target) this.StartCoroutine_Auto(this.die());
+        var hunter = (HunterAI_training)hit.gameObject.GetComponent(typeof(HunterAI_training));
+        if (hunter) this.StartCoroutine_Auto(this.die());
     }
 
     public virtual IEnumerator die()

@@ -48,8 +48,7 @@ using UnityEngine;
 	public virtual void enemyHit (float damage) { facing = -facing; }
 
 	public virtual void interact (GameObject obj) { //only pick up the thing if it is a player
-		GameObject player = PlayerController.player;
-		if(obj == player) Debug.Log("ouch!");
+		if(obj == PlayerController.player) Debug.Log("ouch!");
 	}
 
 	public override Vector3 getInputVector () { return facing; }

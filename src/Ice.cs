@@ -13,7 +13,7 @@ public class Ice : MonoBehaviour
 			Transform t = transform;
 			Destroy(gameObject);
 			Entry entry = Encyclopedia.Lookup("water");
-			GameObject obj = (GameObject) entry.CreateObject(t.position, t.rotation);
+			entry.CreateObject(t.position, t.rotation);
 		}
 	}
 

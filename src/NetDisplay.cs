@@ -22,29 +22,29 @@ public class NetDisplay : MonoBehaviour
 		{
 			GameObject subject = currentGeneration.subjects[i];
 			NeuralNetwork network = ((BaseAI_training)subject.GetComponent(typeof(BaseAI_training))).brain;
-			float rad=0;
+			float xOffset=0;
 			Node node;
 			GameObject display;
-			float val;
-			float val1;
+			float red;
+			float greenBlue;
 			foreach (object key in network.inputLayer.nodes.Keys)
 			{
 				node=(Node)network.inputLayer.nodes[key];
 				display = (GameObject)((Hashtable)((Hashtable)currentGeneration.displays[i])["in"])[key];
-				val = node.output<0?-node.output:node.output;
-				val1 = node.output<0?0:node.output;
-				display.renderer.material.color = new Color(val,val1,val1, 1);
-				rad+=5;
+				red = node.output<0?-node.output:node.output;
+				greenBlue = node.output<0?0:node.output;
+				display.renderer.material.color = new Color(red,greenBlue,greenBlue, 1);
+				xOffset+=5;
 			}
-			rad=0;
+			xOffset=0;
 			foreach (object key1 in network.outputLayer.nodes.Keys)
 			{
 				node = (Node)network.outputLayer.nodes[key1];
 				display = (GameObject)((Hashtable)((Hashtable)currentGeneration.displays[i])["out"])[key1];
-				val = node.output<0?-node.output:node.output;
-				val1 = node.output<0?0:node.output;
-				display.renderer.material.color = new Color(val,val1,val1, 1);
-				rad+=5;
+				red = node.output<0?-node.output:node.output;
+				greenBlue = node.output<0?0:node.output;
+				display.renderer.material.color = new Color(red,greenBlue,greenBlue, 1);
+				xOffset+=5;
 			}
 		}
 	}
@@ -85,28 +85,28 @@ public class NetDisplay : MonoBehaviour
 			{
 				GameObject subject = currentGeneration.subjects[i];
 				NeuralNetwork network = ((BaseAI_training)subject.GetComponent(typeof(BaseAI_training))).brain;
-				float rad=0;
-				System.Func<GameObject, Node, Vector3, GameObject> nodes = (par, node, p) => {
+				float xOffset=0;
+				System.Func<GameObject, Node, Vector3, GameObject> makeNodeDisplay = (par, node, p) => {
 				GameObject obj = (GameObject)Instantiate (Resources.Load("node"));
 				obj.transform.parent =  displays.transform;
 				obj.transform.localPosition = new Vector3(par.transform.position.x+p.x,par.transform.position.y+p.y,p.z);
-				float val = node.output<0?-node.output:node.output;
-				float val1 = node.output<0?0:node.output;
-				obj.renderer.material.color = new Color(val,val1,val1, 1);
+				float red = node.output<0?-node.output:node.output;
+				float greenBlue = node.output<0?0:node.output;
+				obj.renderer.material.color = new Color(red,greenBlue,greenBlue, 1);
 				return obj;
 				};
 				Hashtable ins=new Hash();
 				Hashtable outs=new Hash();
 				foreach (object key in network.inputLayer.nodes.Keys)
 				{
-					ins[key] = nodes(subject,(Node)network.inputLayer.nodes[key], new Vector3(rad,0, 10));
-					rad+=5;
+					ins[key] = makeNodeDisplay(subject,(Node)network.inputLayer.nodes[key], new Vector3(xOffset,0, 10));
+					xOffset+=5;
 				}
-				rad=0;
+				xOffset=0;
 				foreach (object key1 in network.outputLayer.nodes.Keys)
 				{
-					outs[key1] = nodes(subject,(Node)network.outputLayer.nodes[key1], new Vector3(rad,0, 5));
-					rad+=5;
+					outs[key1] = makeNodeDisplay(subject,(Node)network.outputLayer.nodes[key1], new Vector3(xOffset,0, 5));
+					xOffset+=5;
 				}
 				currentGeneration.displays[i] = new Hash { { "in", ins }, { "out", outs } };
 			}

@@ -52,10 +52,10 @@ public class NeuralNetwork
 		Layer ancestor=null;
 		for(var i=0;i<total;i++)
 		{
-			int prev = 0;
-			if(hidden!=null && i>0 && i<=hidden.length) prev = (int)hidden[i-1];
-			var c = hash==null?null:RuntimeServices.GetSlice(hash["layers"], "", new object[]{i});
-			ancestor = new Layer(this,ancestor,prev,(Hashtable)c);
+			int numNodes = 0;
+			if(hidden!=null && i>0 && i<=hidden.length) numNodes = (int)hidden[i-1];
+			var layerHash = hash==null?null:RuntimeServices.GetSlice(hash["layers"], "", new object[]{i});
+			ancestor = new Layer(this,ancestor,numNodes,(Hashtable)layerHash);
 			layers[i] = ancestor;
 		}
 		
@@ -66,10 +66,9 @@ public class NeuralNetwork
 
 		if(backPropogation)
 		{
-			foreach(Layer it in layers)
+			foreach(Layer layer in layers)
 			{
-				ancestor = it;
-				ancestor.backPropogateNodes();
+				layer.backPropogateNodes();
 			}
 		}
 	}

@@ -46,8 +46,6 @@ public class RoomScript : MonoBehaviour
 	
 	public virtual void ApplyRoomData (Room room)
 	{
-		Transform transform = gameObject.transform;
-		
 		// Rebuilt on each call; the hierarchy walk below appends to it, and PlaceObject picks from
 		// it.
 		spawnAreas = new Array();

@@ -234,11 +234,10 @@ public class SimplifiedCharacterMotor : MonoBehaviour {
 	        velocity.y = movement.velocity.y - (gravity) * Time.deltaTime;
 	        
 	        if (jumping.jumping && jumping.holdingJumpButton) {
-	            float jumpAcceleration = jumping.extraHeight;
 	            // The boost lasts extraHeight divided by the takeoff speed for baseHeight. During
 	            // it, jumpDir × gravity × deltaTime is added, offsetting gravity along jumpDir
 	            // until the button is released.
-	            if(Time.time < jumping.lastStartTime + jumpAcceleration / CalculateJumpVerticalSpeed (jumping.baseHeight))
+	            if(Time.time < jumping.lastStartTime + jumping.extraHeight / CalculateJumpVerticalSpeed (jumping.baseHeight))
 		            velocity+=jumping.jumpDir * gravity * Time.deltaTime;
 	        }
 	        

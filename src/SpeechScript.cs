@@ -33,7 +33,7 @@ public class SpeechScript : MonoBehaviour
 		Vector3 scr = Camera.main.WorldToScreenPoint(obj.transform.position);
 		// Centres the 120-wide box on the object's screen x: at x 400 the box starts at 340.
 		// Screen y counts from the bottom and GUI y from the top: the box ends 20 above the object.
-		Rect bRect = new Rect(scr.x-(float)(width/2), Screen.height-scr.y-height-20, width, height);
+		Rect bRect = new Rect(scr.x-(width/2), Screen.height-scr.y-height-20, width, height);
 		SpeechScript bubble = (SpeechScript)bObj.AddComponent(typeof(SpeechScript));
 		bubble.bubbleRect = bRect;
 		bubble.text = str;

@@ -51,12 +51,12 @@ public class SpriteController : MonoBehaviour{
 		prefix = nom;
 
 		foreach(string animationName in new string[] {"attack","move"}){
-			string anim_name = "animations/" + prefix + " - " + animationName;
-			exSpriteAnimClip ga = Resources.Load(anim_name) as exSpriteAnimClip;
+			string clipPath = "animations/" + prefix + " - " + animationName;
+			exSpriteAnimClip clip = Resources.Load(clipPath) as exSpriteAnimClip;
 			
-			if(ga)
+			if(clip)
 				try{
-					anim.AddAnimation(ga);
+					anim.AddAnimation(clip);
 				}catch(System.Exception){
 				}
 		}
@@ -65,7 +65,7 @@ public class SpriteController : MonoBehaviour{
 	public void Play(string animation){
 		if(!anim) return;
 		
-		string dir =  prefix + " - " + animation;
+		string clipName =  prefix + " - " + animation;
 		currentAnimation = animation;
 			
 		string current = null;
@@ -73,8 +73,8 @@ public class SpriteController : MonoBehaviour{
 		current = anim.GetCurrentAnimation().name;
 		// Only a different clip restarts playback, so calling Play every frame does not reset the
 		// current one.
-		if(dir!=current){
-		anim.Play(dir);
+		if(clipName!=current){
+		anim.Play(clipName);
 		finished=false;
 		}
 	}
