@@ -109,11 +109,11 @@ public class BaseAI_training : BaseAI{
 	/// One training pair: an input table under input and a matching output table under output.
 	/// </summary>
 	public static Hashtable randomTrainingSet(){
-		Hashtable output = new Hashtable();
-		output.Add("input",randomTrainingSetInputs());
-		output.Add("output",randomTrainingSetOutputs());
+		Hashtable trainingSet = new Hashtable();
+		trainingSet.Add("input",randomTrainingSetInputs());
+		trainingSet.Add("output",randomTrainingSetOutputs());
 		
-		return output;
+		return trainingSet;
 	}
 	
 	public override void Update(){

@@ -173,17 +173,17 @@ public class CharacterMotor : MonoBehaviour {
 	    if (desiredMovementDirection == Vector3.zero)
 	        return 0;
 	    else {
-	        float zAxisEllipseMultiplier = Mathf.Min(desiredMovementDirection.magnitude, 1f);
+	        float inputScale = Mathf.Min(desiredMovementDirection.magnitude, 1f);
 	        float speed;
 	        
 	        // Run input wins; otherwise trot once walkTimeStart is more than trotAfterSeconds old;
 	        // otherwise walk. Input length is capped at 1.
 	        if(inputRun){
-	        	speed = zAxisEllipseMultiplier * movement.runSpeed;
+	        	speed = inputScale * movement.runSpeed;
 	        }else if(Time.time - movement.trotAfterSeconds > movement.walkTimeStart){
-	       		speed = zAxisEllipseMultiplier * movement.trotSpeed;		
+	       		speed = inputScale * movement.trotSpeed;		
 	        }else{
-	      		speed = zAxisEllipseMultiplier * movement.walkSpeed;		
+	      		speed = inputScale * movement.walkSpeed;		
 		    }
 
 			Vector3 horizDir = new Vector3 (desiredMovementDirection.x, 0, desiredMovementDirection.z).normalized;

@@ -68,8 +68,8 @@ using UnityEngine;
 	
 	public virtual bool isPlayerOnscreen () {
 		if(!PlayerController.player) return false;
-		Transform t = PlayerController.player.transform;
-		Vector3 camPoint = camera.WorldToViewportPoint(t.position);
+		Transform playerTransform = PlayerController.player.transform;
+		Vector3 camPoint = camera.WorldToViewportPoint(playerTransform.position);
 		return (camPoint.y > 0 && camPoint.y < 1.0f);
 	}
 	

@@ -28,10 +28,10 @@ public class Flaming : MonoBehaviour{
 		animator.colorAnimation=colors;
 		particleRend= (gameObject.AddComponent(typeof(ParticleRenderer)) as ParticleRenderer);
 		Debug.Log("renderer:"+particleRend);
-		var m=particleRend.materials;	
-		var i=new Material(Shader.Find("Particles/Alpha Blended Premultiply"));
-		m[0]=i;
-		particleRend.materials=m;
+		var materials=particleRend.materials;	
+		var material=new Material(Shader.Find("Particles/Alpha Blended Premultiply"));
+		materials[0]=material;
+		particleRend.materials=materials;
 	}
 	
 	public virtual void OnCollisionEnter (Collision collisionInfo) 
@@ -40,8 +40,8 @@ public class Flaming : MonoBehaviour{
 		//if liquid hits the fire 10 times, extinguish
 		if(collisionInfo.gameObject.layer==SinLiquid.layer)
 		{	
-			var col=collisionInfo.gameObject.transform.parent.gameObject;
-			var water=col.GetComponent(typeof(Water)) as Water;
+			var pool=collisionInfo.gameObject.transform.parent.gameObject;
+			var water=pool.GetComponent(typeof(Water)) as Water;
 			if(water)
 			{
 				extinguishCount++;

@@ -14,8 +14,8 @@ public class Game : MonoBehaviour
 	{
 		if (!sharedObject && !quitting)
 		{
-			GameObject obj = new GameObject("Game Globals");
-			sharedObject = (Game) obj.AddComponent(typeof(Game));
+			GameObject globals = new GameObject("Game Globals");
+			sharedObject = (Game) globals.AddComponent(typeof(Game));
 			DontDestroyOnLoad(sharedObject);
 		}
 		return sharedObject;

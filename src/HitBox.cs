@@ -16,12 +16,12 @@ public class HitBox : MonoBehaviour
     }
     
     public void hurt(int damage){
-        Collider[] objects = Physics.OverlapSphere (transform.position,0.5f);
-	    foreach(Collider ua in objects){
-	      Debug.Log("hit " + ua);
-	      if(ua.gameObject != transform.parent.gameObject)
+        Collider[] colliders = Physics.OverlapSphere (transform.position,0.5f);
+	    foreach(Collider hitCollider in colliders){
+	      Debug.Log("hit " + hitCollider);
+	      if(hitCollider.gameObject != transform.parent.gameObject)
 	      {
-	        ua.gameObject.SendMessage("Hurt",gameObject,SendMessageOptions.DontRequireReceiver);
+	        hitCollider.gameObject.SendMessage("Hurt",gameObject,SendMessageOptions.DontRequireReceiver);
 	        transform.parent.gameObject.SendMessage("AttackConnected",gameObject);
 	      }
 	    }

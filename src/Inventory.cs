@@ -38,9 +38,9 @@ public class Inventory : MonoBehaviour
 	    buttonStyle.focused.textColor = Color.red;
 	    buttonStyle.hover.textColor = Color.yellow;
 	    int i=0;
-	    foreach (object tag in items.Keys) {
+	    foreach (object item in items.Keys) {
 	      GUI.SetNextControlName ("button"+i);
-	      string s =  "" + itemCount((string)tag) + " " + tag;
+	      string s =  "" + itemCount((string)item) + " " + item;
 	      if(GUI.Button(new Rect(0, i*20, r.width, 20), s ,buttonStyle)){
 	        didChooseOption(i);
 	      }

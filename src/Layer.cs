@@ -106,10 +106,10 @@ public class Layer
         nodes[id] = new Node(this, id, null);
         if (nextLayer != null)
         {
-            Hashtable _nodes = nextLayer.nodes;
-            foreach (object key in _nodes.Keys)
+            Hashtable nextNodes = nextLayer.nodes;
+            foreach (object key in nextNodes.Keys)
             {
-                ((Node)_nodes[key]).addIncoming(id);
+                ((Node)nextNodes[key]).addIncoming(id);
             }
         }
     }

@@ -59,9 +59,9 @@ public class NPCWalkerController : OverheadInputController
 				yield break;
 
 			float playerDistance = Vector3.Distance(transform.position, PlayerController.player.transform.position);
-			float velocity = (playerDistance <= 2) ? (playerDistance / 2) : 3.5f;
-			velocity = Mathf.Max(0.55f, velocity);
-			agent.speed = velocity;
+			float speed = (playerDistance <= 2) ? (playerDistance / 2) : 3.5f;
+			speed = Mathf.Max(0.55f, speed);
+			agent.speed = speed;
 
 			if (playerDistance < 7.5f) {
 				if (!nameBadge) {

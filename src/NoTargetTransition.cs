@@ -16,19 +16,19 @@ public class NoTargetTransition : StateTransition
 	
 	public override System.Type ShouldTransition( GameObject obj )
 	{
-		Vector3 a = obj.transform.position;
-		Vector3 b;
+		Vector3 origin = obj.transform.position;
+		Vector3 targetPos;
 		RaycastHit hit;
 		bool foundSomething;
 		
 		// can we see our target?
 		if(target)
 		{
-			b = target.transform.position;
+			targetPos = target.transform.position;
 			hit = new RaycastHit();
-			foundSomething = Physics.Raycast( a, b - a, out hit, Vector3.Distance( a, b ) );
+			foundSomething = Physics.Raycast( origin, targetPos - origin, out hit, Vector3.Distance( origin, targetPos ) );
 			
-			Debug.DrawRay( a, b - a, Color.yellow );
+			Debug.DrawRay( origin, targetPos - origin, Color.yellow );
 			if(foundSomething)
 			{
 				if(hit.collider.gameObject == target)
@@ -39,7 +39,7 @@ public class NoTargetTransition : StateTransition
 		}
 		else if(targetType != null)
 		{
-			Collider[] hitColliders = Physics.OverlapSphere( a, 5 );
+			Collider[] hitColliders = Physics.OverlapSphere( origin, 5 );
 			Grass grass;
 			foreach(Collider col in hitColliders)
 			{

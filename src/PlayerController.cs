@@ -34,10 +34,10 @@ public class PlayerController : MonoBehaviour {
 		hitpoints.setHP(99);
 
 		// look for "HUD" object
-		GameObject HUD = GameObject.FindWithTag("HUD");
-		if (!HUD) {
-			HUD = Instantiate(Resources.Load("HUD")) as GameObject;
-			HUD.tag = "HUD";
+		GameObject hud = GameObject.FindWithTag("HUD");
+		if (!hud) {
+			hud = Instantiate(Resources.Load("HUD")) as GameObject;
+			hud.tag = "HUD";
 		}
 	}
 

@@ -96,10 +96,10 @@ public class PlayerInputController : OverheadInputController {
 		if (Input.GetButtonDown("Fire1")) {
 			if (motor.movement.velocity.magnitude < 0.5f) {
 				Debug.Log("touchy?");
-				Vector3 v3 = new Vector3(motor.movement.facing.x, 0, -motor.movement.facing.y);
+				Vector3 facingDir = new Vector3(motor.movement.facing.x, 0, -motor.movement.facing.y);
 				RaycastHit hit;
-				Debug.DrawRay(transform.position, v3, Color.magenta, 0.2f);
-				if (Physics.Raycast(transform.position, v3, out hit, 1.0f, 768+1)) {
+				Debug.DrawRay(transform.position, facingDir, Color.magenta, 0.2f);
+				if (Physics.Raycast(transform.position, facingDir, out hit, 1.0f, 768+1)) {
 					GameObject target = hit.collider.gameObject;
 					target.SendMessage("interact", gameObject, SendMessageOptions.DontRequireReceiver);
 					
@@ -184,16 +184,16 @@ public class PlayerInputController : OverheadInputController {
 	
 	// attacks
 	public virtual void punch() {
-		float xDist = 0.5f;
+		float hitDuration = 0.5f;
 		Vector3 facing = motor.movement.facing;
-		attackArea.StartCoroutine_Auto(attackArea.place(new Vector3(facing.x, 0, -facing.y), (int)xDist));
+		attackArea.StartCoroutine_Auto(attackArea.place(new Vector3(facing.x, 0, -facing.y), (int)hitDuration));
 		attackArea.hurt(0);
 		anim.Play("attack");
 	}
 	
 	public virtual void lowKick() {
-		float xDist = 0.5f;
-		attackArea.StartCoroutine_Auto(attackArea.place(new Vector3(0, -0.45f, 1.20f), (int)xDist));
+		float hitDuration = 0.5f;
+		attackArea.StartCoroutine_Auto(attackArea.place(new Vector3(0, -0.45f, 1.20f), (int)hitDuration));
 		anim.Play("attack");
 	}
 	

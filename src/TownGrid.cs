@@ -8,7 +8,7 @@ using System;
 [Serializable]
 public class TownGrid : MonoBehaviour
 {
-	public int test = 0;
+	public int buildCount = 0;
 
 	public virtual  void BuildGrid()
 	{
@@ -17,7 +17,7 @@ public class TownGrid : MonoBehaviour
 		Vector3 maxPoint = gameObject.transform.TransformPoint(box.max);
 
 		Debug.Log("Building town grid...");
-		test++;
+		buildCount++;
 	}
 
 	public virtual  void OnDrawGizmosSelected()

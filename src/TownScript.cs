@@ -37,13 +37,13 @@ public class TownScript : RoomScript
 		base.Start();
 
 		// add simulation space
-		GameObject ss = new GameObject("simulation space");
-		ss.transform.parent = PlayerController.player.transform;
-		simulationSpace = (SphereCollider)ss.AddComponent(typeof(SphereCollider));
+		GameObject spaceObject = new GameObject("simulation space");
+		spaceObject.transform.parent = PlayerController.player.transform;
+		simulationSpace = (SphereCollider)spaceObject.AddComponent(typeof(SphereCollider));
 		simulationSpace.isTrigger = true;
 		simulationSpace.radius = 40.0f;
-		SimulationSpace sss = (SimulationSpace)ss.AddComponent(typeof(SimulationSpace));
-		sss.town = this;
+		SimulationSpace spaceScript = (SimulationSpace)spaceObject.AddComponent(typeof(SimulationSpace));
+		spaceScript.town = this;
 
 		StartCoroutine_Auto(Tick());
 	}
