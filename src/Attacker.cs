@@ -15,11 +15,11 @@ public class Attacker : MonoBehaviour{
 	
 	//creates a hitbox
 	public virtual void Awake(){
-		var a=new GameObject("attack area");
-		a.transform.parent=transform;
-		a.transform.localScale=new Vector3(0.25f,0.25f,0.25f);
-		a.AddComponent(typeof(HitBox));
-		attackArea=a.GetComponent(typeof(HitBox)) as HitBox;
+		var area=new GameObject("attack area");
+		area.transform.parent=transform;
+		area.transform.localScale=new Vector3(0.25f,0.25f,0.25f);
+		area.AddComponent(typeof(HitBox));
+		attackArea=area.GetComponent(typeof(HitBox)) as HitBox;
 	}
 	
 	public virtual void Start(){
@@ -37,10 +37,10 @@ public class Attacker : MonoBehaviour{
 		if(!punching){
 			//gets whether a direction has something for this thing to punch
 			Func<Vector3,bool> cast=delegate(Vector3 dir){
-				var trans=transform.position;
+				var origin=transform.position;
 				RaycastHit hit;
 				//find what is one block away with useful radius
-				if(Physics.SphereCast(trans,0.75f,dir,out hit,1.6f)){
+				if(Physics.SphereCast(origin,0.75f,dir,out hit,1.6f)){
 					var hitObject=hit.collider.gameObject;
 					if(hitObject==PlayerController.player)
 					{

@@ -28,29 +28,29 @@ public class DoorScript : MonoBehaviour{
 		 
 		 nom = dirName;
 		 
-		 Room roomClass = LevelGeneration.currentRoom;
+		 Room room = LevelGeneration.currentRoom;
 		 Hashtable current = null;
 		 
 		if(dirName.Contains("upperlevel")){
 		 if(dirName.Contains("westground")){
-		 	current = ((StairsRoom)roomClass).upperLevel_westGroundExit;
+		 	current = ((StairsRoom)room).upperLevel_westGroundExit;
 		 }else if(dirName.Contains("eastground")){
-		 	current = ((StairsRoom)roomClass).upperLevel_eastGroundExit;
+		 	current = ((StairsRoom)room).upperLevel_eastGroundExit;
 		 }else if(dirName.Contains("westhigh")){
-		 	current = ((StairsRoom)roomClass).upperLevel_westHighExit;
+		 	current = ((StairsRoom)room).upperLevel_westHighExit;
 		 }else if(dirName.Contains("easthigh")){
-		 	current = ((StairsRoom)roomClass).upperLevel_eastHighExit;
+		 	current = ((StairsRoom)room).upperLevel_eastHighExit;
 		 }else
 		 	Debug.LogError("ERROR. can't find exit",gameObject);
 		 }else{
 		 if(dirName.Contains("westground")){
-		 	current = roomClass.westGroundExit;
+		 	current = room.westGroundExit;
 		 }else if(dirName.Contains("eastground")){
-		 	current = roomClass.eastGroundExit;
+		 	current = room.eastGroundExit;
 		 }else if(dirName.Contains("westhigh")){
-		 	current = roomClass.westHighExit;
+		 	current = room.westHighExit;
 		 }else if(dirName.Contains("easthigh")){
-		 	current = roomClass.eastHighExit;
+		 	current = room.eastHighExit;
 		 }else
 		 	Debug.LogError("ERROR. can't find exit",gameObject);
 		 }
@@ -101,8 +101,8 @@ public class DoorScript : MonoBehaviour{
 		 	spawnPoint.x+=dist;
 		}
 		 
-		GameObject pl = PlayerController.player;
-		pl.transform.position = spawnPoint;
+		GameObject player = PlayerController.player;
+		player.transform.position = spawnPoint;
 	}
 	
 	/// <summary>

@@ -62,14 +62,14 @@ public class Node
         return Random.value * 0.8f - 0.4f;
     }
 
-    public virtual float sigmoid(float num)
+    public virtual float sigmoid(float x)
     {
-        return 1 / (1 + Mathf.Exp(-num));
+        return 1 / (1 + Mathf.Exp(-x));
     }
 
-    public virtual float dsigmoid(float num)
+    public virtual float dsigmoid(float sigmoidOutput)
     {
-        return num * (1 - num);
+        return sigmoidOutput * (1 - sigmoidOutput);
     }
 
     public virtual void addIncoming(object id)

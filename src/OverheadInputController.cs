@@ -66,8 +66,8 @@ public class OverheadInputController : MonoBehaviour {
 	}
 	
 	public virtual Vector3 ConstantSlerp (Vector3 from, Vector3 to, float angle) {
-		float value = Mathf.Min(1, angle / Vector3.Angle(from, to));
-		return Vector3.Slerp(from, to, value);
+		float fraction = Mathf.Min(1, angle / Vector3.Angle(from, to));
+		return Vector3.Slerp(from, to, fraction);
 	}
 	
 	public virtual void OnCollisionEnter (Collision hit) {

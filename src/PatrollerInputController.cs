@@ -9,8 +9,8 @@ public class PatrollerInputController : DefaultInputController {
 		if (!motor.grounded)
 			return;
 			
-		Quaternion angleVec = Quaternion.AngleAxis(-90 * facing, Vector3.forward);
-		Vector3 directionVector = angleVec * getInputVector();
+		Quaternion rotation = Quaternion.AngleAxis(-90 * facing, Vector3.forward);
+		Vector3 directionVector = rotation * getInputVector();
 
 		Vector3 start = transform.position + new Vector3(facing * 0.5f, 0, 0);
 		Debug.DrawRay(start, directionVector, Color.magenta);

@@ -15,8 +15,8 @@ public class ReplaceScript : MonoBehaviour
 	
 	public virtual void Awake()
 	{
-		Mesh m = (GetComponentInChildren<MeshFilter>()).mesh;
-		Vector3 center = m.bounds.center;
+		Mesh mesh = (GetComponentInChildren<MeshFilter>()).mesh;
+		Vector3 center = mesh.bounds.center;
 		
 		// the mesh is considered relative to the transform's position, but we want the center in
 		// absolute world space.

@@ -74,9 +74,9 @@ public class Room
 
 	public Hashtable objects = new Hash {{ "toPlace", null }, { "placed", null }};
 
-	public Room(int n)
+	public Room(int templateId)
 	{
-		template = n;
+		template = templateId;
 		height = 1;
 		var roomHash = (Hashtable)templates[template];
 		if (roomHash != null)
