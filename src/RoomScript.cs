@@ -101,10 +101,10 @@ public class RoomScript : MonoBehaviour
 		{
 			// The parent's lowercased name decides the role, so each child under a spawn or
 			// passage object is handled, not the named object itself.
-			string name = t.parent.name.ToLower();
+			string parentName = t.parent.name.ToLower();
 			
 			// special spawn area
-			if (name.Contains ("spawn"))
+			if (parentName.Contains ("spawn"))
 			{
 				// don't go deeper if this is an object that shouldn't have children.
 				Renderer rend = t.gameObject.GetComponentInChildren<Renderer>();
@@ -113,10 +113,10 @@ public class RoomScript : MonoBehaviour
 				spawnAreas[spawnAreas.length] = rend.bounds;
 				rend.enabled = false;
 			}
-			else if (name.Contains ("passage"))
+			else if (parentName.Contains ("passage"))
 			{
 				// set up the npc door stuff just because we have no time
-				if (name.Contains("npcdoor"))
+				if (parentName.Contains("npcdoor"))
 				{
 					t.gameObject.collider.isTrigger = true;
 					t.gameObject.renderer.enabled = false;
@@ -125,18 +125,18 @@ public class RoomScript : MonoBehaviour
 				
 				// pass off exit spawns to this individual method
 				t.gameObject.tag = "passage";
-				// Upper-level exit flags are read from room by property name at run time. Only the
+				// Upper-level exit flags are read from room by property parentName at run time. Only the
 				// first matching branch applies, and a passage whose exit is absent keeps only its
 				// tag.
-				if (name.Contains ("upperlevel"))
+				if (parentName.Contains ("upperlevel"))
 				{
-					if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room, "upperLevel_westGroundExit")) && name.Contains("westground"))
+					if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room, "upperLevel_westGroundExit")) && parentName.Contains("westground"))
 						ApplyDoor(t);
-					else if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room, "upperLevel_eastGroundExit")) && name.Contains("eastground"))
+					else if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room, "upperLevel_eastGroundExit")) && parentName.Contains("eastground"))
 						ApplyDoor (t);
-					else if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room, "upperLevel_westHighExit")) && name.Contains("westhigh"))
+					else if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room, "upperLevel_westHighExit")) && parentName.Contains("westhigh"))
 						ApplyDoor(t);
-					else if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room, "upperLevel_eastHighExit")) && name.Contains("easthigh"))
+					else if (RuntimeServices.ToBool(UnityRuntimeServices.GetProperty(room, "upperLevel_eastHighExit")) && parentName.Contains("easthigh"))
 						ApplyDoor(t);
 
 				}
@@ -144,13 +144,13 @@ public class RoomScript : MonoBehaviour
 				{
 					// in the future, this is a method somewhere else, perhaps
 					// with determining data by size and type?
-					if (room.westGroundExit != null && name.Contains("westground"))
+					if (room.westGroundExit != null && parentName.Contains("westground"))
 						ApplyDoor (t);
-					else if (room.eastGroundExit != null && name.Contains("eastground"))
+					else if (room.eastGroundExit != null && parentName.Contains("eastground"))
 						ApplyDoor (t);
-					else if (room.westHighExit != null && name.Contains("westhigh"))
+					else if (room.westHighExit != null && parentName.Contains("westhigh"))
 						ApplyDoor (t);
-					else if (room.eastHighExit != null && name.Contains("easthigh"))
+					else if (room.eastHighExit != null && parentName.Contains("easthigh"))
 						ApplyDoor (t);
 				}
 			}
