@@ -65,11 +65,11 @@ public class Liquid : MonoBehaviour
 		}
 		
 		for (int i = 0; i < atoms_to_be_processed; i++) {
-			repel(collidersInRange[i]);
+			attract(collidersInRange[i]);
 		}
 	}
 
-	public virtual  void repel(Collider col)
+	public virtual  void attract(Collider col)
 	{
 		if (col != null && col.attachedRigidbody) {
 			Transform atom = col.attachedRigidbody.transform;

@@ -142,30 +142,30 @@ using System.Reflection;
 	public virtual string exportSettings () { //exports nnetwork and runner settings as an html string
 		// first: generic params
 		System.Func<object, object, string> defLine = (param, content) => "<dt>" + param + "</dt><dd>" + content + "</dd>\n";
-		string resetStr = string.Empty;
-		resetStr = resetStr + defLine("Population Size", numOrganisms);
-		resetStr = resetStr + defLine("Run Length", runLength);
+		string settingsHtml = string.Empty;
+		settingsHtml = settingsHtml + defLine("Population Size", numOrganisms);
+		settingsHtml = settingsHtml + defLine("Run Length", runLength);
 		
-		resetStr = resetStr + defLine("Do Training", doTraining);
-		resetStr = resetStr + defLine("Do Hybrid Training", doHybridTraining);
-		resetStr = resetStr + defLine("Do Competitive Run", doCompetitiveRun);
-		resetStr = resetStr + defLine("Inputs", InvokeStatic(populations[0].TrainingClass, "inputs"));
-		resetStr = resetStr + defLine("Outputs", InvokeStatic(populations[0].TrainingClass, "outputs"));
+		settingsHtml = settingsHtml + defLine("Do Training", doTraining);
+		settingsHtml = settingsHtml + defLine("Do Hybrid Training", doHybridTraining);
+		settingsHtml = settingsHtml + defLine("Do Competitive Run", doCompetitiveRun);
+		settingsHtml = settingsHtml + defLine("Inputs", InvokeStatic(populations[0].TrainingClass, "inputs"));
+		settingsHtml = settingsHtml + defLine("Outputs", InvokeStatic(populations[0].TrainingClass, "outputs"));
 		
-		string hidln = string.Empty;
-		foreach(object ln in (IEnumerable)((Hashtable)InvokeStatic(populations[0].TrainingClass, "netParams"))["hidden"]) hidln = hidln + ln + " ";
-		resetStr = resetStr + defLine("Hidden Layers", hidln);
+		string hiddenSizes = string.Empty;
+		foreach(object layerSize in (IEnumerable)((Hashtable)InvokeStatic(populations[0].TrainingClass, "netParams"))["hidden"]) hiddenSizes = hiddenSizes + layerSize + " ";
+		settingsHtml = settingsHtml + defLine("Hidden Layers", hiddenSizes);
 		
 		//nnet params
 		Hashtable nnetParams = InvokeStatic(populations[0].TrainingClass, "netParams") as Hashtable;
-		resetStr = resetStr + defLine("Back Propogation", nnetParams["backPropogation"]);
+		settingsHtml = settingsHtml + defLine("Back Propogation", nnetParams["backPropogation"]);
 		if(doTraining || doHybridTraining){
-			resetStr = resetStr + defLine("Learning rate", nnetParams["learningRate"]);
-			resetStr = resetStr + defLine("Momentum", nnetParams["momentum"]);
-			resetStr = resetStr + defLine("Growth rate", nnetParams["growthRate"]);
+			settingsHtml = settingsHtml + defLine("Learning rate", nnetParams["learningRate"]);
+			settingsHtml = settingsHtml + defLine("Momentum", nnetParams["momentum"]);
+			settingsHtml = settingsHtml + defLine("Growth rate", nnetParams["growthRate"]);
 		}
 		
-		return "\n\n<dl>" + resetStr + "</dl>";
+		return "\n\n<dl>" + settingsHtml + "</dl>";
 	}
 	
 	static object InvokeStatic(object trainingClass, string methodName){ //training class members are called by name
