@@ -281,7 +281,7 @@ public class CreatureJobTests {
 		GameObject pool = Make("pool", new Vector3(0, 5, 0), typeof(SinLiquid));
 		Assert.Equal(144, pool.transform.Cast<Transform>().Count(t => t.gameObject.layer == SinLiquid.layer));
 		GameObject[] liquid = { Make("a", new Vector3(0, 0, 20), typeof(SphereCollider), typeof(Rigidbody), typeof(Liquid)), Make("b", new Vector3(0.8f, 0, 20), typeof(SphereCollider), typeof(Rigidbody), typeof(Liquid)) };
-		GameObject[] atoms = { Make("c", new Vector3(0, 0, -20), typeof(SphereCollider), typeof(Rigidbody), typeof(ax)), Make("d", new Vector3(2, 0, -20), typeof(SphereCollider), typeof(Rigidbody), typeof(ax)) };
+		GameObject[] atoms = { Make("c", new Vector3(0, 0, -20), typeof(SphereCollider), typeof(Rigidbody), typeof(AtomSpacing)), Make("d", new Vector3(2, 0, -20), typeof(SphereCollider), typeof(Rigidbody), typeof(AtomSpacing)) };
 		foreach (GameObject go in liquid.Concat(atoms)) go.layer = 5;
 		EngineHost.Frames(5);
 		Assert.True(liquid[0].rigidbody.velocity.x > 0 && liquid[1].rigidbody.velocity.x < 0);
@@ -289,7 +289,7 @@ public class CreatureJobTests {
 		foreach (GameObject go in atoms) go.rigidbody.velocity = Vector3.zero;
 		atoms[1].transform.position = atoms[0].transform.position + new Vector3(0.5f, 0, 0);
 		float spacing = atoms[0].transform.localScale.x / 3; // the scale is spacing times Scaling
-		atoms[0].GetComponent<ax>().repel(atoms[1].collider);
+		atoms[0].GetComponent<AtomSpacing>().repel(atoms[1].collider);
 		Assert.Equal(1.5f * (spacing - 0.5f), atoms[1].rigidbody.velocity.x, 3); // strength × direction × (spacing - distance) × 15
 	}
 

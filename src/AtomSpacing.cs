@@ -6,7 +6,7 @@
 using UnityEngine;
 using System;
 [Serializable]
-public class ax : MonoBehaviour
+public class AtomSpacing : MonoBehaviour
 {
 	public Collider[] collidersInRange;
 	private float search_distance;
@@ -27,7 +27,7 @@ public class ax : MonoBehaviour
 	private float search_distance_temp;
 	private float Randoms;
 
-	public ax()
+	public AtomSpacing()
 	{
 		layerMask = 5;
 		strength = 0.1f;
