@@ -119,7 +119,6 @@ namespace UnityEngine {
 		public float distance;
 		public Collider collider;
 		public Transform transform { get { return collider ? collider.transform : null; } }
-		public GameObject gameObject { get { return collider ? collider.gameObject : null; } }
 		public Rigidbody rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
 	}
 
